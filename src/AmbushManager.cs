@@ -1,0 +1,134 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Handlers;
+
+/// <summary>
+/// Plans random ambushes for the level in Start and spawns one when the player passes its x
+/// position.
+/// </summary>
+public class AmbushManager : MonoBehaviour {
+	public int ambushCount;
+	public LayerMask groundLayer;
+	public List<CharacterInfo> characterInfos = new List<CharacterInfo>();
+
+	public int zMin = 1;
+	public int zMax = 5;
+
+	public float height = 3f;
+	public float depth = 3f;
+	public float ambushRadius = 5f;
+	public float ambushminRad =2f;
+
+	public List<AmbushInfo> ambushInfos = new List<AmbushInfo>();
+
+	// Use this for initialization
+	void Start () {
+		characterInfos.Clear();
+		// Only loaded assets whose type is enemy are kept; an id with no matching resource is
+		// skipped.
+		foreach (string s in GameManager.instance.levelInfo.zombieIds) {
+			CharacterInfo char1 = Resources.Load<CharacterInfo>("Zombies/" + s) as CharacterInfo;
+			if(char1 != null && char1.myStats.characterType == CharacterStats.CharacterType.enemy)
+				characterInfos.Add(char1);
+		}
+
+		zMin = GameManager.instance.levelInfo.ambushZMin;
+		zMax = GameManager.instance.levelInfo.ambushZMax;
+
+		// Random.Range with ints excludes the upper bound, hence +1; e.g. min 2, max 4 gives 2, 3
+		// or 4.
+		ambushCount = Random.Range(GameManager.instance.levelInfo.ambushMin,
+			GameManager.instance.levelInfo.ambushMax + 1);
+
+		// Ambushes start at least 10 units in and 25 short of the camera end point, e.g. end 200
+		// gives 10 to 175.
+		float cameraE = GameManager.instance.levelInfo.cameraEndPoint - 25f;
+
+		for (int i = 0; i < ambushCount; i++) {
+			AmbushInfo ambush1 = new AmbushInfo ();
+			ambush1.ambushStartPoint = Random.Range (10f, cameraE);
+			ambush1.numberOfZombies = Random.Range (zMin, zMax + 1);
+			ambushInfos.Add (ambush1);
+		}
+	}
+
+	void Update() {
+		// Throws if no ambush is left in the list.
+		if (Input.GetKey (KeyCode.T)) {
+			StartCoroutine (DoAmbush (ambushInfos [0]));
+		}
+	}
+
+	void FixedUpdate () {
+		if (!UIManager.instance)
+			return;
+
+		if (!UIManager.instance.playerController)
+			return;
+
+		if (ambushInfos.Count > 0) {
+			// Loops backwards so RemoveAt does not skip the next item; each ambush fires once.
+			for (int i = ambushInfos.Count - 1; i >= 0; i--) {
+				if (UIManager.instance.playerController.transform.position.x >= ambushInfos[i].ambushStartPoint) {
+					StartCoroutine (DoAmbush (ambushInfos [i]));
+					ambushInfos.RemoveAt (i);
+				}
+			}
+		}
+	}
+
+	IEnumerator DoAmbush(AmbushInfo info) {
+		for (int i = 0; i < info.numberOfZombies; i++) {
+			Vector3 pos = Vector3.zero;
+			// A zero position means the raycast missed; after 26 misses the zombie still spawns at
+			// the origin.
+			int trys = 25;
+			while (pos == Vector3.zero && trys >= 0) {
+				trys--;
+				pos = GetPosition ();
+			}
+
+			// Throws when no zombie type was loaded.
+			int ran = Random.Range (0, characterInfos.Count);
+			GameObject zombie = Instantiate (characterInfos [ran].myPrefab, pos + Vector3.up * 0.2f, Quaternion.identity) as GameObject;
+
+			DestructableAICharacter ai = zombie.GetComponent<DestructableAICharacter> ();
+			ai.ambush = true;
+			ai.startActive = true;
+			ai.myStats.SetStats (characterInfos [ran].myStats);
+			yield return new WaitForSeconds (Random.Range (0.1f, 0.5f));
+		}
+	}
+
+	/// <summary>
+	/// Picks a point 1.5 to 5.5 units left or right of the player with the default radii and drops
+	/// a ray onto the ground layer.
+	/// </summary>
+	public Vector2 GetPosition() {
+		Vector3 returnPos = Vector3.zero;
+
+		Vector3 startPos = UIManager.instance.playerController.transform.position;
+		if (Random.Range(0,2) == 1)
+			startPos.x += Random.Range (ambushminRad - 0.5f, ambushRadius + 0.5f);
+		else
+			startPos.x -= Random.Range (ambushminRad - 0.5f, ambushRadius + 0.5f);
+		// Ray starts 10 above the player but only reaches 6 with default height and depth, so it
+		// finds ground from 4 above to 10 above the player.
+		startPos.y += 10f;
+
+		RaycastHit2D hit = Physics2D.Raycast (startPos, Vector2.down, depth + height, groundLayer);
+		Debug.DrawLine (startPos, startPos - new Vector3 (0f, -6f, 0f), Color.red, 5f);
+		if (hit) {
+			return hit.point;
+		}
+
+		return Vector2.zero;
+	}
+}
+
+[System.Serializable]
+public class AmbushInfo {
+	public float ambushStartPoint = 0f;
+	public int numberOfZombies = 4;
+}

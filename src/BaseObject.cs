@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class BaseObject : MonoBehaviour {
+
+    public int team;
+    public string id;
+
+    public virtual void Awake()
+    {
+        
+    }
+
+    public virtual void Start()
+    {
+        
+	}
+}
