@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Handlers;
 
 /// <summary>
 /// Plans random ambushes for the level in Start and spawns one when the player passes its x
@@ -29,7 +28,7 @@ public class AmbushManager : MonoBehaviour {
 		// skipped.
 		foreach (string s in GameManager.instance.levelInfo.zombieIds) {
 			CharacterInfo char1 = Resources.Load<CharacterInfo>("Zombies/" + s) as CharacterInfo;
-			if(char1 != null && char1.myStats.characterType == CharacterStats.CharacterType.enemy)
+			if(char1 != null && char1.myStats.characterType == Stats.CharacterType.ground)
 				characterInfos.Add(char1);
 		}
 
@@ -113,9 +112,8 @@ public class AmbushManager : MonoBehaviour {
 			startPos.x += Random.Range (ambushminRad - 0.5f, ambushRadius + 0.5f);
 		else
 			startPos.x -= Random.Range (ambushminRad - 0.5f, ambushRadius + 0.5f);
-		// Ray starts 10 above the player but only reaches 6 with default height and depth, so it
-		// finds ground from 4 above to 10 above the player.
-		startPos.y += 10f;
+		// The ray starts height above the player and reaches depth below it.
+		startPos.y += height;
 
 		RaycastHit2D hit = Physics2D.Raycast (startPos, Vector2.down, depth + height, groundLayer);
 		Debug.DrawLine (startPos, startPos - new Vector3 (0f, -6f, 0f), Color.red, 5f);

@@ -118,10 +118,10 @@ public class AudioChannelManager : MonoBehaviour
 	/// </summary>
 	IEnumerator WatchSource(AudioChannelItem item)
 	{
-		while(item.source.isPlaying)
+		do
 		{
 			yield return new WaitForFixedUpdate();
-		}
+		} while(item.source.isPlaying);
 		
 		audioChannels[item.id].Remove(item);
 	}

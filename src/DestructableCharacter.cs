@@ -820,7 +820,7 @@ public class DestructableCharacter : Destructable
 
     protected virtual void EnterDead()
     {
-        if (deathType == DeathType.normal)
+        if (deathType == DeathType.shot)
         {
             myAnim.SetTrigger("Death");
         }

@@ -60,9 +60,6 @@ public class DestructablePlayerCharacter : DestructableCharacter
 	
 	public void Start()
 	{
-		GameManager.OnStop += OnStop;
-		GameManager.OnStart += OnStart;
-		
 		// Set before anything else in Start so later calls that reach the player through this
 		// field see it.
 		player = this;
@@ -254,7 +251,7 @@ public class DestructablePlayerCharacter : DestructableCharacter
 		{
 			StartCoroutine(AttackDelay());
 		
-			if(weapons[currentWeapon].type == Weapon.WeaponTypes.projectile)
+			if(weapons[currentWeapon].type == Weapon.WeaponType.gun)
 			{				
 				bool crit = false;
 				
@@ -377,10 +374,10 @@ public class DestructablePlayerCharacter : DestructableCharacter
 			}
 		}
 		
-		UpdateAmmoAmmount();
-		
 		// bulletsFired is 0 when no shot was fired, so this removes nothing on melee or cooldown.
 		PlayerInfo.instance.RemoveInventoryItem(weapons[currentWeapon].myStats.ammoID, bulletsFired, false, false);
+		
+		UpdateAmmoAmmount();
 	}
 	
 	public override void SwitchWeapon()
@@ -401,7 +398,7 @@ public class DestructablePlayerCharacter : DestructableCharacter
 		UpdateGrenadeAmmount();
 	}
 	
-	public virtual IEnumerator DoGrenadeThrow()
+	public override IEnumerator DoGrenadeThrow()
 	{
 		// Delay before the grenade spawns during the throw animation.
 		yield return new WaitForSeconds(0.5f);

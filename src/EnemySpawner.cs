@@ -96,7 +96,7 @@ public class EnemySpawner : MonoBehaviour {
 
                     int r = i;
 
-                    if(zombies[r].myStats.characterType == Stats.CharacterType.Ground)
+                    if(zombies[r].myStats.characterType == Stats.CharacterType.ground)
                     {
                         int ra = Random.Range(0, availablePositions.Count);
                         GameObject z = Instantiate(zombies[r].myPrefab, spawnPoints[availablePositions[ra]].position, Quaternion.identity) as GameObject ;

@@ -129,8 +129,8 @@ public class FBManager : MonoBehaviour
         filter.Add("app_users");
         FB.AppRequest(
         message,
-        filter,
         null,
+        filter,
         null,
         3,
         "{\"askfor\":\"life\"}",

@@ -68,7 +68,7 @@ public class GPGManager : MonoBehaviour
 						PlayerPrefs.SetInt("AutoPlayLogin",1);
 						PlayerInfo.instance.signedIn = true;
 						PlayerInfo.instance.playerNamePlay = PlayGamesPlatform.Instance.GetUserDisplayName();
-						PlayerInfo.instance.playerId = PlayGamesPlatform.Instance.GetUserId();
+						PlayerInfo.instance.playerId = this.gId = PlayGamesPlatform.Instance.GetUserId();
 
 						PlayerInfo.instance.playerName = PlayGamesPlatform.Instance.GetUserDisplayName();
 						this.gName = PlayGamesPlatform.Instance.GetUserDisplayName();

@@ -93,7 +93,7 @@ public class MapController : MonoBehaviour {
             {
                 // Stages up to OldStage are set up locked but with the lock hidden, so the lock
                 // can be animated back on.
-                if (i <= PlayerPrefs.GetInt("OldStage"))
+                if (i < PlayerPrefs.GetInt("OldStage"))
                 {
                     levelButtons[i].SetUp(num - 1, "", 0, false,true);
                 }
@@ -162,6 +162,6 @@ public class MapController : MonoBehaviour {
 			livesWarning.SetActive (true);
 			return;
 		}
-		UILevelReadyMenu.instance.SetUp("Level_"+levelSelected.ToString()+"_Stage_"+stage.ToString(),levelSelected,stage);
+		UILevelReadyMenu.instance.SetUp("Level_"+levelSelected.ToString()+"_Stage_"+stage.ToString(),stage,levelSelected);
 	}
 }

@@ -225,6 +225,7 @@ public class PlayerInfo : MonoBehaviour
         else
         {
             Debug.Log("Not first time");
+            firstPlay = DateTime.Parse(PlayerPrefs.GetString("FirstPlayDay", DateTime.Now.ToString()));
             LoadPlayerData();
             SetBag();
             doneLoading = true;
@@ -346,7 +347,7 @@ public class PlayerInfo : MonoBehaviour
 	{
 
 
-		currentHealth +=  amt;
+		currentHealth -=  amt;
 
 		currentHealth = Mathf.Clamp(currentHealth, 0, maxHealth);
 	}
@@ -624,7 +625,14 @@ public class PlayerInfo : MonoBehaviour
 	}
 	public float CheckLives()
 	{
-		return 1;
+		// A life comes back for each whole lifeChargetime since lastLifeLost, up to 3; the rest
+		// of the time counts toward the next one. Returns the seconds to the next life, 0 when full.
+		while (lives < 3 && CheckLivesSeconds() >= lifeChargetime)
+		{
+			lives++;
+			lastLifeLost = lastLifeLost.AddSeconds(lifeChargetime);
+		}
+		return lives >= 3 ? 0 : lifeChargetime - CheckLivesSeconds();
 	}
 
     public float CheckLivesSeconds()
@@ -723,7 +731,7 @@ public class PlayerInfo : MonoBehaviour
     }
     public bool HasBuff()
     {
-        return true;
+        return buffEnds > System.DateTime.Now;
     }
     public float RemainingBuff()
     {
@@ -1006,8 +1014,8 @@ public class PlayerInfo : MonoBehaviour
 					
 				JsonData parsedJson = JsonMapper.ToObject(www.text);
 				Debug.Log("!!!!!!!"+parsedJson.ToString());
-                        // An "EMPTY" key is treated as having no stored profile.
-                        if (parsedJson.Keys.Contains("EMPTY"))
+                        // An "EMPTY" key in the record's Item is treated as having no stored profile.
+                        if (parsedJson["Item"].Keys.Contains("EMPTY"))
                         {
                             Debug.Log("EMPTY");
 

@@ -23,6 +23,12 @@ public class TokenManager : MonoBehaviour {
 
     public void DropToken(Vector3 position)
     {
-        
+        if (Random.Range(0f, chanceToDropMax) < chanceToDrop)
+        {
+            GameObject g = ObjectPool.instance.GetAnObject(tokenObj, 10, position, Quaternion.identity);
+            g.SetActive(true);
+            g.GetComponent<PickUp>().StartUp(position);
+            total++;
+        }
     }
 }

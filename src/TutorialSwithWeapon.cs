@@ -17,7 +17,7 @@ public class TutorialSwithWeapon : MonoBehaviour {
 	}
 
 	void Show(){
-		GameManager.instance.paused = false;
+		GameManager.instance.paused = true;
 		tutActive = true;
 		tutorialPopup.SetActive (true);
 		switchIcon.canScale = true;
@@ -31,7 +31,7 @@ public class TutorialSwithWeapon : MonoBehaviour {
 		if (!tutActive) {
 			return;
 		}
-		GameManager.instance.paused = true;
+		GameManager.instance.paused = false;
 		tutorialPopup.SetActive (false);
 		switchIcon.canScale = false;
 		tutActive = false;

@@ -25,7 +25,7 @@ public class UIBoostIcon : MonoBehaviour {
 			float f2 = Mathf.Floor(h / 60f);
 			h -= f2 * 60f;
 			float f3 = h;
-			buffText.text = string.Format("{0:00}:{1:00}:{2:00}", Mathf.FloorToInt(f).ToString(), Mathf.FloorToInt(f2).ToString(), Mathf.FloorToInt(f3).ToString());
+			buffText.text = string.Format("{0:00}:{1:00}:{2:00}", Mathf.FloorToInt(f), Mathf.FloorToInt(f2), Mathf.FloorToInt(f3));
 			icon.SetActive(true);
 		}
 		else

@@ -429,6 +429,47 @@ public class UIMovement : MonoBehaviour {
 	{
 
 	}
+
+	void CoinArrived( GameObject g )
+	{
+		int amt = g.GetComponent<UIMovementItem>().count;
+		UIManager.instance.playerController.AddCoin( amt );
+		AchivementManager.instance.GotGold( amt );
+		LeaderboardManager.instance.AddScore( LeaderBoardInfo.LeaderboardType.gold, amt );
+		UISalvage.instance.AddCoins( amt );
+		ObjectPool.instance.ReturnAnObject( g );
+	}
+
+	void AmmoArrived( GameObject g )
+	{
+		UIMovementItem item = g.GetComponent<UIMovementItem>();
+		UIManager.instance.playerController.AddAmmo( item.id, item.count );
+		ObjectPool.instance.ReturnAnObject( g );
+	}
+
+	void GrenadeArrived( GameObject g )
+	{
+		UIManager.instance.playerController.AddGrenade( g.GetComponent<UIMovementItem>().count );
+		ObjectPool.instance.ReturnAnObject( g );
+	}
+
+	void HealthArrived( GameObject g )
+	{
+		UIManager.instance.playerController.AddHealthPack( g.GetComponent<UIMovementItem>().count );
+		ObjectPool.instance.ReturnAnObject( g );
+	}
+
+	void XPArrived( GameObject g )
+	{
+		PlayerInfo.instance.AddXP( g.GetComponent<UIMovementItem>().count );
+		ObjectPool.instance.ReturnAnObject( g );
+	}
+
+	void TokenArrived( GameObject g )
+	{
+		UISalvage.instance.AddTokens( g.GetComponent<UIMovementItem>().count );
+		ObjectPool.instance.ReturnAnObject( g );
+	}
 	
 	/// <summary>
 	/// Maps a world point to an anchored position on itemCanvas. Example: on a 1000x500 screen with

@@ -103,6 +103,7 @@ public class UnityDataConnector : MonoBehaviour
 		StartCoroutine (GetData (worksheetWeapons));
 		StartCoroutine (GetData (worksheetPickups));
 		StartCoroutine (GetData (worksheetContainers));
+		StartCoroutine (GetData (worksheetEnemies));
 		StartCoroutine (GetData (worksheetPlayerCharacter));
 		StartCoroutine (GetData (worksheetXP));
     }
@@ -116,6 +117,7 @@ public class UnityDataConnector : MonoBehaviour
 		StartCoroutine(GetData(worksheetWeapons));
 		StartCoroutine(GetData(worksheetPickups));
 		StartCoroutine(GetData(worksheetContainers));
+		StartCoroutine(GetData(worksheetEnemies));
 		StartCoroutine(GetData(worksheetPlayerCharacter));
 		StartCoroutine(GetData(worksheetXP));
 	}
@@ -542,7 +544,7 @@ public class UnityDataConnector : MonoBehaviour
 
 	/// <summary>
 	/// Downloads one worksheet as a JSON array of row objects and hands it to the matching Got*
-	/// method. The five calls in Start run as separate coroutines at once, so tables arrive and
+	/// method. The six calls in Start run as separate coroutines at once, so tables arrive and
 	/// apply in whatever order the responses finish.
 	/// </summary>
 	IEnumerator GetData(string sheetName)

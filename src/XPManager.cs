@@ -68,7 +68,7 @@ public class XPManager : MonoBehaviour {
 
             if (PlayerInfo.instance.HasBuff())
             {
-                GameObject obj2 = ObjectPool.instance.GetAnObject(xpItem, 10, pos, Quaternion.identity);
+                GameObject obj2 = ObjectPool.instance.GetAnObject(xpBoosted, 10, pos, Quaternion.identity);
                 obj2.SetActive(true);
                 obj2.GetComponent<PickUp>().StartUp(pos);
                 obj2.GetComponent<PickUpXP>().amount = dif;
