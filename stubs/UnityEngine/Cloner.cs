@@ -88,6 +88,27 @@ namespace UnityEngine
 			}
 		}
 
+		// As the engine's serializer leaves them: a game object's serialized strings, arrays, lists and [Serializable] classes are never null
+		internal static void FillSerialized(object o, int depth = 0)
+		{
+			for (Type t = o.GetType(); t != null && t.Assembly != engineAssembly && t != typeof(object); t = t.BaseType)
+			{
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(o) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+					if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || !Serializable(f.FieldType) || f.FieldType.IsValueType) continue;
+					if (f.FieldType == typeof(string)) f.SetValue(o, string.Empty);
+					else if (f.FieldType.IsArray) f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType.IsGenericType || depth < 7)
+					{
+						object v = Engine.Create(f.FieldType);
+						f.SetValue(o, v);
+						if (!f.FieldType.IsGenericType) FillSerialized(v, depth + 1);
+					}
+				}
+			}
+		}
+
 		internal static bool Serializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;

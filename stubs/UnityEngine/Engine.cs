@@ -41,8 +41,11 @@ namespace UnityEngine
 
 		internal static object Create(Type type)
 		{
-			try { return Activator.CreateInstance(type, true); }
-			catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(type); }
+			object o;
+			try { o = Activator.CreateInstance(type, true); }
+			catch (MissingMethodException) { o = RuntimeHelpers.GetUninitializedObject(type); }
+			if (o is Object) Cloner.FillSerialized(o);
+			return o;
 		}
 
 		// ---- reflection calls ----
