@@ -212,6 +212,7 @@ public class PlayerInfo : MonoBehaviour
             LoadPlayerData();
             SetBag();
             PlayerPrefs.SetInt("FirstTime", 1);
+            doneLoading = true;
         }
         else if (PlayerPrefs.GetInt("FirstTime", 0) == 0)
         {
