@@ -34,8 +34,6 @@ public class MenusScene
 	public static PlayerInfo Boot()
 	{
 		World.Fresh();
-		OneSignal.ResetStandIn();
-		StandInStore.Reset();
 		// A fresh app start: the store controller is static in PurchaseManager.
 		typeof(PurchaseManager).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		PlayerPrefs.SetInt("BootCampComplete", 1);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Facebook.Unity;
 using GooglePlayGames;
 using UnityEngine;
-using UnityEngine.Analytics;
 using UnityEngine.UI;
 
 /// <summary>
@@ -15,8 +14,8 @@ public static class SocialScene
 	public const string Me = "100", Ann = "101", Bob = "102", Cy = "103";
 
 	/// <summary>
-	/// A fresh world (or, with fresh false, a restart on the same prefs file), the service
-	/// stand-ins forgotten, and the persistent managers the boot scene holds.
+	/// A fresh world (or, with fresh false, a restart on the same prefs file) and the persistent
+	/// managers the boot scene holds.
 	/// </summary>
 	public static PlayerInfo Boot(string playId = null, bool fresh = true)
 	{
@@ -24,9 +23,6 @@ public static class SocialScene
 			World.Fresh();
 		else
 			Host.Reset();
-		FacebookGraph.Reset();
-		PlayGamesPlatform.ResetStandIn();
-		Analytics.ResetStandIn();
 		PlayGamesPlatform.LocalPlayerId = playId;
 		PlayGamesPlatform.LocalPlayerName = "Maxine";
 		PlayerInfo p = World.Make<PlayerInfo>();

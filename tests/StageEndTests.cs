@@ -15,7 +15,6 @@ public class StageEndTests
 	static StageEnd Play(Action<PlayerInfo> profile = null, string scene = "Level_1_Stage_2")
 	{
 		World.Fresh();
-		Advertisement.ResetStandIn();
 		var e = StageEnd.Build(scene, p =>
 		{
 			p.currentLevel = 1;
