@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using GooglePlayGames;
 using LitJson;
@@ -35,6 +37,22 @@ public class StartTests
 		PlayGamesPlatform.LocalPlayerId = player;
 		PlayGamesPlatform.LocalPlayerName = player == null ? null : "Ann";
 		return service;
+	}
+
+	/// <summary>A service on this machine that takes connections and never answers; WWW waits for it only briefly.</summary>
+	static TcpListener Silent(out string url)
+	{
+		WWW.Timeout = 0.2f;
+		TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+		silent.Start();
+		url = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/";
+		return silent;
+	}
+
+	static void StopSilent(TcpListener silent)
+	{
+		silent.Stop();
+		WWW.Timeout = 10f;
 	}
 
 	/// <summary>A saved profile without the optional keys; extra puts some in front.</summary>
@@ -118,7 +136,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J3_CloudProfile_DownloadedStoredAndUploaded_AServiceErrorHoldsTheSplash()
+	public void J3_CloudProfile_DownloadedStoredAndUploaded_AServiceErrorHoldsTheSplash_ASilentOneTimesOut()
 	{
 		World.Fresh();
 		LocalWebService service = Serve("g1");
@@ -154,6 +172,25 @@ public class StartTests
 		finally
 		{
 			service.Stop();
+		}
+
+		World.Fresh();
+		string url;
+		TcpListener silent = Silent(out url);
+		try
+		{
+			BootScene.ServiceUrl = url;
+			PlayGamesPlatform.LocalPlayerId = "g1";
+			PlayGamesPlatform.LocalPlayerName = "Ann";
+			Assert.Equal("Level_0_Stage_1", Boot());
+			Assert.True(Time.time > 20);
+			Assert.Contains("DOWNLOAD + False", Host.Log);
+			Assert.Equal("Ann", (string)SavedProfile()["PlayerName"]);
+			Assert.Empty(Host.Exceptions);
+		}
+		finally
+		{
+			StopSilent(silent);
 		}
 	}
 
@@ -273,7 +310,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J41_RemoteStatsRules_WrongPasswordAndBrokenRepliesDropped_ABadCellStopsOnlyItsTable()
+	public void J41_RemoteStatsRules_WrongPasswordAndBrokenRepliesDropped_ABadCellStopsOnlyItsTable_ASilentServiceTimesOut()
 	{
 		World.Fresh();
 		LocalWebService service = Serve(null);
@@ -307,6 +344,22 @@ public class StartTests
 			Assert.False(connector.allRecived);
 			Assert.False(icon.enabled);
 			Assert.IsType<FormatException>(Assert.Single(Host.Exceptions));
+
+			string silentUrl;
+			TcpListener silent = Silent(out silentUrl);
+			try
+			{
+				connector.webServiceUrl = silentUrl + "exec";
+				connector.OnclickPullStats();
+				Host.Run(connector.maxWaitTime - 0.5f);
+				Assert.DoesNotContain("Error: con error", Host.Log);
+				Host.Run(1);
+				Assert.Equal(6, Host.Log.Count(l => l == "Error: con error"));
+			}
+			finally
+			{
+				StopSilent(silent);
+			}
 		}
 		finally
 		{

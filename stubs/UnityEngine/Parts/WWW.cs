@@ -12,8 +12,10 @@ namespace UnityEngine
 	/// Only hosts localhost, 127.x.x.x and ::1 are reached; any other host fails at once with error
 	/// "Cannot resolve destination host", as a phone without a connection would. The request starts
 	/// on construction and runs on a worker thread; the first time the game looks at isDone, text,
-	/// bytes or error (or yields the WWW), the frame loop waits for the reply (at most Timeout
-	/// seconds, then error "Request timeout"), so a run takes the same frames every time.
+	/// bytes or error (or yields the WWW), the frame loop waits for the reply once, at most Timeout
+	/// seconds, so a run takes the same frames every time. isDone is true only once the reply is
+	/// there: a request still unanswered then stays unfinished (isDone false, text and bytes empty,
+	/// error null) without blocking again, so the game's own timeouts run.
 	/// error is null on a 2xx answer, else "&lt;code&gt; &lt;reason&gt;" (text still holds the body) or
 	/// "Cannot connect to destination host".
 	/// </summary>
@@ -24,6 +26,8 @@ namespace UnityEngine
 
 		readonly Task<Reply> request;
 		Reply reply;
+		bool waited;
+		static readonly Reply unfinished = new Reply();
 
 		sealed class Reply
 		{
@@ -47,10 +51,10 @@ namespace UnityEngine
 
 		public string url { get; }
 
-		public bool isDone { get { Wait(); return true; } }
-		public byte[] bytes { get { Wait(); return reply.bytes; } }
-		public string text { get { Wait(); return Encoding.UTF8.GetString(reply.bytes); } }
-		public string error { get { Wait(); return reply.error; } }
+		public bool isDone { get { return Wait() != unfinished; } }
+		public byte[] bytes { get { return Wait().bytes; } }
+		public string text { get { return Encoding.UTF8.GetString(Wait().bytes); } }
+		public string error { get { return Wait().error; } }
 
 		public override bool keepWaiting { get { return !isDone; } }
 
@@ -61,13 +65,16 @@ namespace UnityEngine
 			return IPAddress.TryParse(host, out IPAddress ip) && IPAddress.IsLoopback(ip);
 		}
 
-		void Wait()
+		Reply Wait()
 		{
-			if (reply != null) return;
-			if (!request.Wait(TimeSpan.FromSeconds(Timeout)))
-				reply = new Reply { error = "Request timeout" };
-			else
-				reply = request.Result;
+			if (reply != null) return reply;
+			if (!waited)
+			{
+				waited = true;
+				request.Wait(TimeSpan.FromSeconds(Timeout));
+			}
+			if (request.IsCompleted) reply = request.Result;
+			return reply ?? unfinished;
 		}
 
 		static async Task<Reply> Send(Uri uri, byte[] postData, Dictionary<string, string> headers)
