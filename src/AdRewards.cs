@@ -34,7 +34,7 @@ public class AdRewards : MonoBehaviour
 	
 	/// <summary>
 	/// Waits 25 to 44 seconds, polls ammo need every 2 seconds for up to 15 to 44 seconds, then
-	/// adds the ammo prize and one weighted random prize.
+	/// adds the ammo prize when ammo is low, and one weighted random prize.
 	/// </summary>
 	IEnumerator ShowTransmission()
 	{
@@ -77,9 +77,6 @@ public class AdRewards : MonoBehaviour
 			timer -= 2;
 			yield return new WaitForSeconds(2);
 		}
-
-		// Set after the loop, so the ammo branch below always runs whatever the polling found.
-		needsAmmo = true;
 
 		if(needsAmmo)
 		{

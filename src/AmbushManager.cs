@@ -24,7 +24,7 @@ public class AmbushManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		characterInfos.Clear();
-		// Only loaded assets whose type is enemy are kept; an id with no matching resource is
+		// Only loaded assets whose type is ground are kept; an id with no matching resource is
 		// skipped.
 		foreach (string s in GameManager.instance.levelInfo.zombieIds) {
 			CharacterInfo char1 = Resources.Load<CharacterInfo>("Zombies/" + s) as CharacterInfo;

@@ -110,6 +110,7 @@ public class DestructablePlayerCharacter : DestructableCharacter
 		transform.position = lastcheckPoint;
 		
 		myPlayerStats.LoadStats(false);
+		PlayerInfo.instance.currentHealth = myStats.health;
 		
 		UIManager.instance.SetHealth(myStats.health/myStats.maxHealth);
 		
@@ -617,7 +618,7 @@ public class DestructablePlayerCharacter : DestructableCharacter
 	}
 	
 	/// <summary>
-	/// Refills to full health. myStats changes but PlayerInfo.currentHealth does not.
+	/// Refills to full health, in myStats and in PlayerInfo.currentHealth.
 	/// </summary>
 	public void TakeHealthPack()
 	{
@@ -627,6 +628,7 @@ public class DestructablePlayerCharacter : DestructableCharacter
 		healthPack--;
 		
 		myStats.health = myStats.maxHealth;
+		PlayerInfo.instance.currentHealth = myStats.health;
 		UIManager.instance.SetHealth(1);
 		
 		UIManager.instance.SetHealthPacks(healthPack);

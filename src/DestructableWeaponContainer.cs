@@ -5,7 +5,7 @@ public class DestructableWeaponContainer : DestructableContainer
 {
 	/// <summary>
 	/// Drops at most one ammo pickup, chosen by weighted roll. Each missing-ammo pickup weighs its
-	/// percent missing, e.g. 30 of 100 missing weighs 30. The cap here ignores the bag multiplier.
+	/// percent missing, e.g. 30 of 100 missing weighs 30. The cap is scaled by the bag.
 	/// </summary>
 	public override void DropItem()
 	{		
@@ -16,16 +16,17 @@ public class DestructableWeaponContainer : DestructableContainer
 		
 		foreach(Weapon w in DestructablePlayerCharacter.player.weapons)
 		{
+			int maxAmmo = (int)(w.myStats.maxAmmo * PlayerInfo.instance.myBag.ammoMultiplier);
 			foreach(GameObject g in itemToDrop)
 			{
 				PickUp p = g.GetComponent<PickUp>();
 				
-				if(p && w.myStats.ammoID == p.id && w.myStats.maxAmmo > PlayerInfo.instance.inventory[w.myStats.ammoID])
+				if(p && w.myStats.ammoID == p.id && maxAmmo > PlayerInfo.instance.inventory[w.myStats.ammoID])
 				{
-					totalChance += (float)(w.myStats.maxAmmo - PlayerInfo.instance.inventory[w.myStats.ammoID])/w.myStats.maxAmmo * 100;
+					totalChance += (float)(maxAmmo - PlayerInfo.instance.inventory[w.myStats.ammoID])/maxAmmo * 100;
 					
 					chances.Add(totalChance);
-					amounts.Add(w.myStats.maxAmmo - PlayerInfo.instance.inventory[w.myStats.ammoID]);
+					amounts.Add(maxAmmo - PlayerInfo.instance.inventory[w.myStats.ammoID]);
 					items.Add(g);
 				}
 			}

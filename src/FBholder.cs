@@ -348,8 +348,10 @@ public class FBholder : MonoBehaviour
 
     public void SetScore()
     {
-        // The posted score is always the constant 4, whatever the player has reached.
-        var scoreData = new Dictionary<string, string>(){{"score","4"}};
+        // Posts the levelScoreNumber of the player's furthest stage, which the stage buttons compare
+        // friends' scores with.
+        LevelInfo info = Resources.Load("Levels/Level_" + PlayerInfo.instance.currentLevel.ToString() + "_Stage_" + PlayerInfo.instance.currentStage.ToString()) as LevelInfo;
+        var scoreData = new Dictionary<string, string>(){{"score",info.levelScoreNumber.ToString()}};
         FB.API("/me/scores", Facebook.Unity.HttpMethod.POST, delegate (IGraphResult result)
         {
             Debug.Log("Score submit result: " + result.RawResult);

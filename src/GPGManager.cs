@@ -89,7 +89,12 @@ public class GPGManager : MonoBehaviour
 						else
 						{
 							PlayerInfo.instance.SavePlayerData (true);
-
+							this.signInBtn.enabled = false;
+							this.signOutBtn.enabled = true;
+							if (MainMenuController.instance)
+							{
+								MainMenuController.instance.SetPlayState ();
+							}
 						}
 					} 
 					else 
@@ -99,7 +104,14 @@ public class GPGManager : MonoBehaviour
 						PlayerPrefs.SetInt("AutoPlayLogin",2);
 					
 						PlayerInfo.instance.signedIn = false;
-						PlayerInfo.instance.StartUp ();
+						if(!throughMainMenu)
+						{
+							PlayerInfo.instance.StartUp ();
+						}
+						else if (MainMenuController.instance)
+						{
+							MainMenuController.instance.SetPlayState ();
+						}
 					}
 				});
 		}

@@ -63,6 +63,7 @@ public class MainMenuController : MonoBehaviour {
     /// </summary>
     public void OnClickPlay()
     {
+        PlayerInfo.instance.CheckLives();
         if (PlayerInfo.instance.lives <= 0 && PlayerInfo.instance.fbLife == 0)
         {
             livesWarning.SetActive(true);

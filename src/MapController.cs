@@ -155,6 +155,7 @@ public class MapController : MonoBehaviour {
 	public void OnClickStage(int stage)
 	{
 		MenuSoundManager.instance.PlaySound ("ui_button");
+		PlayerInfo.instance.CheckLives();
 		// Same lives rule as the main menu: both lives and the Facebook life must be used up to
 		// block.
 		if (PlayerInfo.instance.lives <= 0 && PlayerInfo.instance.fbLife == 0) 

@@ -271,6 +271,9 @@ public class PlayerInfo : MonoBehaviour
         // nothing arrived.
         if (PlayerPrefs.HasKey("DATA"))
         {
+            // The downloaded profile holds no first play day: this device's starts now.
+            firstPlay = System.DateTime.Now;
+            PlayerPrefs.SetString("FirstPlayDay", firstPlay.ToString());
         }else
         {
             SaveDefaultStats();
@@ -551,6 +554,7 @@ public class PlayerInfo : MonoBehaviour
 	}
 	public void PlayerDied()
 	{
+        CheckLives();
         // The regen timer restarts only when lives were full, or when a whole charge period has
         // already passed.
         if (lives == 3)

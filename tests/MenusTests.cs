@@ -124,6 +124,25 @@ public class MenusTests
 		s.main.OnClickNotification();
 		var note = Assert.Single(OneSignal.Notifications);
 		Assert.Equal(new List<string> { OneSignal.PlayerId }, note["include_player_ids"]);
+
+		// With the panel closed, charged lives are still credited before Play, a stage or a death reads them.
+		s.lifePanel.OnClickClose();
+		P.lives = 0;
+		P.lastLifeLost = DateTime.Now.AddSeconds(-1.2 * P.lifeChargetime);
+		s.main.OnClickPlay();
+		Assert.False(s.main.livesWarning.activeSelf);
+		Assert.True(s.ready.menu.activeSelf);
+		s.ready.OnClickBack();
+		P.lives = 0;
+		P.lastLifeLost = DateTime.Now.AddSeconds(-1.2 * P.lifeChargetime);
+		s.map.OnClickLevel(1);
+		s.map.levelButtons[0].OnClickSelect();
+		Assert.False(s.map.livesWarning.activeSelf);
+		Assert.True(s.ready.menu.activeSelf);
+		P.lives = 1;
+		P.lastLifeLost = DateTime.Now.AddSeconds(-2.5 * P.lifeChargetime);
+		P.PlayerDied();
+		Assert.Equal(2, P.lives);
 		Assert.Empty(Host.Exceptions);
 	}
 

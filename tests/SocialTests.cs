@@ -125,10 +125,12 @@ public class SocialTests
 
 		fb.SendLifeReq();	// asks for publish_actions, which posting a score needs
 		Host.Tick(2);
+		PlayerInfo.instance.currentLevel = 1;
+		PlayerInfo.instance.currentStage = 3;
 		fb.SetScore();
 		fb.InviteFriends();
 		Host.Tick(2);
-		Assert.Equal(4, FacebookGraph.Scores[Me]);
+		Assert.Equal(3, FacebookGraph.Scores[Me]);
 		Assert.Contains(FacebookGraph.AppRequests, r => r.FromId == Me && r.ToId == null && r.Title == "Invite your friends to join aMax");
 		fb.Logout();
 		Assert.False(FB.IsLoggedIn);
@@ -149,6 +151,8 @@ public class SocialTests
 
 		menu.OnClickGooglePlay();
 		Assert.True(PlayerInfo.instance.signedIn);
+		Assert.True(menu.googlePlayOn.activeSelf);
+		Assert.True(GPGManager.instance.signOutBtn.enabled);
 		Assert.Equal("g-42", GPGManager.instance.gId);
 		Assert.Equal("g-42", PlayerPrefs.GetString("GID"));
 		AchivementManager.instance.ZombieKilled(Kind.common);
@@ -168,6 +172,15 @@ public class SocialTests
 		Assert.False(GPGManager.instance.signOutBtn.enabled);
 		AchivementManager.instance.ZombieKilled(Kind.common);
 		Assert.Single(PlayGamesPlatform.ReportedProgress);
+
+		// A failed sign-in from the menu keeps the running profile and refreshes the menu.
+		PlayGamesPlatform.LocalPlayerId = null;
+		PlayerInfo.instance.gold = 4321;
+		menu.googlePlayOn.SetActive(true);
+		menu.OnClickGooglePlay();
+		Host.Run(2);
+		Assert.Equal(4321, PlayerInfo.instance.gold);
+		Assert.True(menu.googlePlayOff.activeSelf);
 		Clean();
 	}
 

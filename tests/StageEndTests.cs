@@ -63,12 +63,14 @@ public class StageEndTests
 		Host.ReleaseKey(KeyCode.R);
 		Assert.Equal(12, pc.transform.position.x, 1);
 		Assert.Equal(full / max, e.s.hud.healthBar.fillAmount, 3);
+		Assert.Equal(full, PlayerInfo.instance.currentHealth);
 
 		e.Shoot(50);
 		Touch(Drop(e.s, "HealthPack", 1, pc.transform.position), pc.myCollider);
 		Assert.True(Host.RunUntil(() => e.s.hud.healthPacks.text == "1", 5));
 		pc.TakeHealthPack();
 		Assert.Equal(1f, e.s.hud.healthBar.fillAmount);
+		Assert.Equal(max, PlayerInfo.instance.currentHealth);
 		Assert.Equal("0", e.s.hud.healthPacks.text);
 		NoErrors();
 	}
@@ -305,6 +307,12 @@ public class StageEndTests
 		Assert.True(e.ads.adSuccessMenu.activeSelf);
 		e.ads.OnClickClose();
 		Assert.False(e.s.player.freeze);
+		NoErrors();
+
+		// Full ammo: no ammo prize, one drawn prize.
+		e = Play(pi => pi.inventory["Ammo_Pistol"] = 60);
+		Assert.True(Host.RunUntil(() => e.ads.adRequestIcon.activeSelf, 100));
+		Assert.NotEqual(3, Assert.Single(e.ads.winners));
 		NoErrors();
 	}
 

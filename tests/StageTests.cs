@@ -303,6 +303,17 @@ public class StageTests
 		Assert.Equal(15, drop.amount);
 		Assert.Equal(15f, s.boxes.totalAmmo);
 
+		// The bag scales the cap: with Bag_2 a pistol holding 70 still lacks 20 of 90.
+		PlayerInfo.instance.myBag = Resources.Load("Bag/Bag_2") as BagInfo;
+		PlayerInfo.instance.inventory["Ammo_Pistol"] = 70;
+		PlayerInfo.instance.inventory["Ammo_Shotgun"] = 36;
+		crate = Active<DestructableWeaponContainer>().First(c => !c.isDead);
+		s.player.transform.position = crate.transform.position - new Vector3(1, 0, 0);
+		StageScene.Touch(s.player.myTargetManager, crate.myCollider);
+		Press(KeyCode.K);
+		Host.Run(0.5f);
+		Assert.Equal(15, Active<PickUpAmmo>().Single(a => a.id == "Ammo_Pistol").amount);
+
 		var ad = (Object.Instantiate(s.prefabs["Crate_Ad"], new Vector3(20, 0.5f, 0), Quaternion.identity) as GameObject).GetComponent<DestructibleAdContainer>();
 		ad.rewards.Add(new RewardItem { item = "gold", dropItem = s.prefabs["Coin"], amount = 12 });
 		ad.rewards.Add(new RewardItem { item = "xp", amount = 20 });

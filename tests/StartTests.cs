@@ -148,6 +148,9 @@ public class StartTests
 			Assert.Equal("Zed", (string)data["PlayerName"]);
 			Assert.Equal(750, (int)data["Gold"]);
 			Assert.Equal("Bag_2", PlayerInfo.instance.myBag.name);
+			Assert.True(PlayerPrefs.HasKey("FirstPlayDay"));
+			Host.Run(6);
+			Assert.Equal("0", Analytics.Events.First(e => e.Key.EndsWith("daysPlayed")).Value["playerDaysPlayed"]);
 			PlayerInfo.instance.gold = 900;
 			PlayerInfo.instance.SavePlayerData(true);
 			Assert.True(Host.RunUntil(() => PlayerPrefs.GetInt("IS_SAVED") == 1, 5));
