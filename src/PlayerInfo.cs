@@ -1037,6 +1037,7 @@ public class PlayerInfo : MonoBehaviour
 			} else {
                 
 				Debug.Log("WWW Error: "+ www.error);
+				downloadComplete = true;
 			}
 		}
 		else

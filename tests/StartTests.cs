@@ -136,7 +136,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J3_CloudProfile_DownloadedStoredAndUploaded_AServiceErrorHoldsTheSplash_ASilentOneTimesOut()
+	public void J3_CloudProfile_DownloadedStoredAndUploaded_AServiceErrorOrASilentOneStartsWithTheDefaults()
 	{
 		World.Fresh();
 		LocalWebService service = Serve("g1");
@@ -166,11 +166,10 @@ public class StartTests
 		service = Serve("g1", "another-key");
 		try
 		{
-			Assert.Equal("Splash", Boot(15));
-			Assert.True(PlayerInfo.instance.needsToDownload);
-			Assert.False(PlayerInfo.instance.downloadComplete);
-			Assert.False(PlayerPrefs.HasKey("DATA"));
+			Assert.Equal("Level_0_Stage_1", Boot());
 			Assert.Contains(Host.Log, l => l.StartsWith("WWW Error: 403"));
+			Assert.Equal("Ann", (string)SavedProfile()["PlayerName"]);
+			Assert.Empty(Host.Exceptions);
 		}
 		finally
 		{
