@@ -53,8 +53,8 @@ public class AmbushManager : MonoBehaviour {
 	}
 
 	void Update() {
-		// Throws if no ambush is left in the list.
-		if (Input.GetKey (KeyCode.T)) {
+		// A debug key: one press fires the next planned ambush, if one is left.
+		if (Input.GetKeyDown (KeyCode.T) && ambushInfos.Count > 0) {
 			StartCoroutine (DoAmbush (ambushInfos [0]));
 		}
 	}
@@ -116,7 +116,7 @@ public class AmbushManager : MonoBehaviour {
 		startPos.y += height;
 
 		RaycastHit2D hit = Physics2D.Raycast (startPos, Vector2.down, depth + height, groundLayer);
-		Debug.DrawLine (startPos, startPos - new Vector3 (0f, -6f, 0f), Color.red, 5f);
+		Debug.DrawLine (startPos, startPos + Vector3.down * (depth + height), Color.red, 5f);
 		if (hit) {
 			return hit.point;
 		}

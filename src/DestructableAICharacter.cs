@@ -97,9 +97,7 @@ public class DestructableAICharacter : DestructableCharacter
             return;
         }
 
-        // The critical flag is not forwarded; ignorehealthpacks lands in the base method's second
-        // parameter.
-        base.TakeDamage(amount, ignorehealthpacks);
+        base.TakeDamage(amount, criticalHit, ignorehealthpacks);
         // Health bar takes a fraction, e.g. 30 of 120 health gives 0.25.
         myHealthbar.SetHealth(myStats.health / myStats.maxHealth);
 

@@ -283,9 +283,10 @@ public class DestructableCharacter : Destructable
         }
         else
         {
-            // While idle, Y position is frozen so the character does not slide down slopes;
-            // movement and melee change this constraint again.
-            rigidBody.constraints = RigidbodyConstraints2D.FreezeRotation | RigidbodyConstraints2D.FreezePositionY;
+            // While idle on the ground, Y position is frozen so the character does not slide down
+            // slopes; in the air it is left free to fall. Movement, jumps and melee change this
+            // constraint again.
+            rigidBody.constraints = falling ? RigidbodyConstraints2D.FreezeRotation : RigidbodyConstraints2D.FreezeRotation | RigidbodyConstraints2D.FreezePositionY;
 
             direction = Vector2.zero;
 
@@ -348,6 +349,7 @@ public class DestructableCharacter : Destructable
             // Velocity is zeroed first so the jump force gives the same height whatever the fall
             // speed.
             rigidBody.velocity = Vector2.zero;
+            rigidBody.constraints = RigidbodyConstraints2D.FreezeRotation;
             rigidBody.AddForce(new Vector3(0, myStats.jumpForce));
             jumpNumer++;
         }
@@ -373,6 +375,7 @@ public class DestructableCharacter : Destructable
             falling = true;
             rigidBody.gravityScale = 1.5f;
             rigidBody.velocity = Vector2.zero;
+            rigidBody.constraints = RigidbodyConstraints2D.FreezeRotation;
             rigidBody.AddForce(new Vector3(0, myStats.doubleJumpForce));
             jumpNumer++;
         }
@@ -743,7 +746,7 @@ public class DestructableCharacter : Destructable
     /// </summary>
     public override void DeadCheck(bool ignorehealthpacks = false)
     {
-        base.DeadCheck(false);
+        base.DeadCheck(ignorehealthpacks);
         if (isDead)
         {
             GameManager.OnStop -= OnStop;

@@ -15,7 +15,7 @@ public class DestructableContainer : Destructable {
 
     public override void DeadCheck(bool ignorehealthpacks = false)
     {
-        base.DeadCheck(false);
+        base.DeadCheck(ignorehealthpacks);
         if(isDead)
         {
             // The collider is turned off so the destroyed container no longer blocks or takes

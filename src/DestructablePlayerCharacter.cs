@@ -156,9 +156,7 @@ public class DestructablePlayerCharacter : DestructableCharacter
 		UIManager.instance.damaged = true;
 	
 		PlayerInfo.instance.RemoveHealth(amount);
-		// The arguments are passed by position: ignorehealthpacks goes into the base's second
-		// parameter and false into its third.
-		base.TakeDamage(amount, ignorehealthpacks, false);
+		base.TakeDamage(amount, criticalHit, ignorehealthpacks);
 
 		UIManager.instance.SetHealth(myStats.health/myStats.maxHealth);
 		
@@ -191,6 +189,8 @@ public class DestructablePlayerCharacter : DestructableCharacter
 			if(w.myStats.ammoID == id)
 			{
 				PlayerInfo.instance.AddInventoryItem(id, amt, Mathf.CeilToInt(w.myStats.maxAmmo * myBag.ammoMultiplier), false);
+				// Weapons sharing an ammo ID share one stock, credited once.
+				break;
 			}
 		}
 		
@@ -366,12 +366,13 @@ public class DestructablePlayerCharacter : DestructableCharacter
 			}
 			else
 			{
-				// Non-projectile weapons hit myTarget directly and always pass true for the
-				// critical flag.
+				// Non-projectile weapons hit myTarget directly, a plain hit as in the base class, and
+				// spend one ammo like a shot.
 				soundManager.PlayUnitSound(UnitSoundManager.UnitSoundType.weapon);
 				
 				myAnim.SetTrigger("Attack");
-				myTarget.TakeDamage(weapons[currentWeapon].myStats.damage, true, false);
+				myTarget.TakeDamage(weapons[currentWeapon].myStats.damage, false, false);
+				bulletsFired++;
 			}
 		}
 		

@@ -73,8 +73,9 @@ public class EnemySpawner : MonoBehaviour {
         for (int i = 0; i < zombies.Count; i++)
         {
             availableZombies.Add(i);
-            // chances must have at least as many entries as zombies.
-            totalProb += GameManager.instance.levelInfo.chances[i];
+            // chances must have at least as many entries as zombies; with no level info every kind
+            // weighs the same.
+            totalProb += GameManager.instance.levelInfo ? GameManager.instance.levelInfo.chances[i] : 1f;
             availbaleChances.Add(totalProb);
         }
 
@@ -108,8 +109,10 @@ public class EnemySpawner : MonoBehaviour {
                     }
                     else
                     {
-                        // Air zombies are not counted by the cap, so more of them than airPoint
-                        // entries would draw from an empty list.
+                        // Air zombies are not counted by the cap; once every airPoint is taken, an
+                        // air draw spawns nothing.
+                        if (availableAirPostions.Count == 0)
+                            break;
                         int ra = Random.Range(0, availableAirPostions.Count);
                         GameObject z = Instantiate(zombies[r].myPrefab, airPoint[availableAirPostions[ra]].position, Quaternion.identity) as GameObject;
                         DestructableAICharacter dac = z.GetComponent<DestructableAICharacter>();

@@ -32,6 +32,7 @@ public class Grenade : BaseObject
 			return;
 		// Freezes the grenade so the explosion effect stays in place.
 		myRig.isKinematic = true;
+		myRig.velocity = Vector2.zero;
 		if (mySound) 
 		{
 			mySound.PlayUnitSound (UnitSoundManager.UnitSoundType.impact);
@@ -48,14 +49,16 @@ public class Grenade : BaseObject
 		grenadeObj.SetActive (false);
 		myCol.enabled = false;
 		// Each collider in range is checked. A target with several colliders carrying Destructable
-		// can be hit more than once.
+		// is hit once.
 		Collider2D[] hitColliders = Physics2D.OverlapCircleAll(transform.position, myStats.range);
+		List<Destructable> hit = new List<Destructable>();
 		foreach (var obj  in hitColliders) 
 		{	
 			var dest = obj.GetComponent<Destructable> ();
 			if (dest) {	
 
-				if (dest.team != team && !dest.isDead) {
+				if (dest.team != team && !dest.isDead && !hit.Contains(dest)) {
+					hit.Add(dest);
 					if (dest.blockade) {
 						// Blockades take damageVsBlockers instead of normal damage.
 						dest.TakeDamage (myStats.damageVsBlockers, false, false);

@@ -37,6 +37,8 @@ public class PickUp : BaseObject
 	{
 		groundCollider.enabled = true;
 		trigger.enabled = true;
+		if(overlay)
+			overlay.enabled = true;
 		
 		collected = false;
 		

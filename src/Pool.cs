@@ -23,9 +23,6 @@ public class Pool : MonoBehaviour
 		objectsReady = new List<GameObject> ();
 		CreateMoreObjects (10);
 	}
-	/// <summary>
-	/// CreateMoreObjects makes numToMake+1 objects.
-	/// </summary>
 	public void Init(GameObject theObject,int numToMake)
 	{
 		objectToPool = theObject;
@@ -75,8 +72,7 @@ public class Pool : MonoBehaviour
 		if (!objectToPool)
 			return;
 
-		// The loop body runs amount+1 times: an amount of 1 creates 2 objects.
-		while (amount >= 0) 
+		while (amount > 0) 
 		{
 			amount--;
 			GameObject foo = Instantiate (objectToPool);

@@ -37,10 +37,6 @@ public class Projectile : BaseObject
 	public override void Start()
 	{
 		base.Start ();
-		// OnEnable has already subscribed, so this adds a second handler that OnDisable removes
-		// only once.
-		GameManager.OnStop += OnStop;
-		GameManager.OnStart += OnStart;
 	}
 
 	public virtual void OnStart()
@@ -83,7 +79,8 @@ public class Projectile : BaseObject
 
 	void OnCollisionEnter2D(Collision2D coll)
 	{
-
+		if (impacted)
+			return;
 		var dest = coll.gameObject.GetComponent<Destructable> ();
 		if (dest) 
 		{
@@ -124,8 +121,8 @@ public class Projectile : BaseObject
 
 	void OnTriggerEnter2D(Collider2D coll)
 	{	
-		// Each collider is handled once per firing, even if it re-enters.
-		if (hitalready.Contains (coll))
+		// Each collider is handled once per firing, even if it re-enters, and none after the impact.
+		if (impacted || hitalready.Contains (coll))
 			return;
 		hitalready.Add (coll);
 		if (explosive) {

@@ -52,7 +52,8 @@ public class TargetManager : MonoBehaviour {
             if (dest.team != myDest.team && targets.Contains(dest))
             {
                 targets.Remove(dest);
-                if (!player)
+                // Sleeps only once no target is left in range.
+                if (!player && targets.Count == 0)
                 {
                     ShutDown();
                 }
@@ -67,7 +68,7 @@ public class TargetManager : MonoBehaviour {
                 if (dest && dest.team != myDest.team && targets.Contains(dest))
                 {
                     targets.Remove(dest);
-                    if (!player)
+                    if (!player && targets.Count == 0)
                     {
                         ShutDown();
                     }

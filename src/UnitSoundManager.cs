@@ -212,10 +212,8 @@ public class UnitSoundManager : MonoBehaviour
             if (AudioChannelManager.instacne.CanPlay(clip.name, limit, sorc, t) || ignoreSoundLimit)
             {
                 // The SFX setting defaults to 1 when unset, so a volume of 0.5 with no saved
-                // setting plays at 0.5.
-                sorc.volume = vol * PlayerPrefs.GetFloat("SFX", 1);
-                // PlayOneShot takes its own volume scale, which is applied together with the
-                // source volume set above.
+                // setting plays at 0.5. The scale is this shot's own; the shared source's volume
+                // is left alone.
                 sorc.PlayOneShot(clip, vol * PlayerPrefs.GetFloat("SFX", 1));
             }
             else

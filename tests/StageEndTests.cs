@@ -328,7 +328,7 @@ public class StageEndTests
 		feet.FootStep();
 		feet.FootStep();
 		Assert.Single(sm.source_Steps.playedClips);
-		Assert.Equal(0.5f, sm.source_Steps.volume, 3);
+		Assert.Equal(1f, sm.source_Steps.volume, 3);
 		Host.Run(0.6f);
 		feet.FootStep();
 		Assert.Equal(2, sm.source_Steps.playedClips.Count);

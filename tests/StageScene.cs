@@ -408,6 +408,7 @@ public static class StageScene
 		p.groundCollider = Add<CircleCollider2D>(go);
 		p.rigBody = Add<Rigidbody2D>(go);
 		p.canGroup = Add<SpriteRenderer>(go);
+		p.overlay = Add<SpriteRenderer>(Obj("Overlay", go));
 		p.fadeSpeed = 2;
 		return Asset(null, go);
 	}

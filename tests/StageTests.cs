@@ -87,6 +87,10 @@ public class StageTests
 	{
 		Stage s = Play("Level_0_Stage_1");
 		DestructablePlayerCharacter p = s.player;
+		Press(KeyCode.V);
+		Host.Tick();
+		Assert.True(p.rigidBody.velocity.y > 0);
+		StageScene.Hit(p, s.ground);
 		Host.PressKey(KeyCode.D);
 		Host.Tick(3);
 		Assert.Equal(5f, p.rigidBody.velocity.x);
@@ -228,6 +232,11 @@ public class StageTests
 		p.transform.position = z.transform.position - new Vector3(4, 0, 0);
 		StageScene.Touch(sight, p.myCollider);
 		Assert.True(z.gameObject.activeSelf);
+		var ally = (Object.Instantiate(s.prefabs["Crate_Gold"], p.transform.position, Quaternion.identity) as GameObject).GetComponent<DestructableContainer>();
+		ally.team = p.team;
+		StageScene.Touch(sight, ally.myCollider);
+		sight.gameObject.SendMessage("OnTriggerExit2D", ally.myCollider);
+		Assert.True(z.gameObject.activeSelf);
 		Assert.True(z.myHealthbar.gameObject.activeSelf);
 		Assert.Equal("Common", z.myHealthbar.zName.text);
 		Host.Tick(2);
@@ -330,9 +339,11 @@ public class StageTests
 	[Fact]
 	public void J26_Pickups_CollectedOnTouchAndCreditedOnArrival()
 	{
-		Stage s = Play();
+		Stage s = Play(profile: pi => pi.inventory["Wep_Pistol_2"] = 1);
 		DestructablePlayerCharacter p = s.player;
 		Vector3 at = p.transform.position + Vector3.right;
+		s.flights.ShowMoneyIcon(p.transform);
+		UIMovementItem money = Active<UIMovementItem>().Single();
 		var drops = new[] { StageScene.Drop(s, "Coin", 7, at), StageScene.Drop(s, "Ammo_Pistol", 10, at),
 			StageScene.Drop(s, "Ammo_Grenade", 1, at), StageScene.Drop(s, "HealthPack", 1, at),
 			StageScene.Drop(s, "XP", 30, at), StageScene.Drop(s, "Token", 1, at), StageScene.Drop(s, "Dake", 5, at) };
@@ -341,10 +352,13 @@ public class StageTests
 		Assert.Equal(205, PlayerInfo.instance.dake);
 		Assert.Equal(0, PlayerInfo.instance.gold);
 		Host.Run(0.2f);
-		Assert.Equal(6, Active<UIMovementItem>().Count);
+		Assert.Equal(7, Active<UIMovementItem>().Count);
 
 		Host.Run(2.3f);
-		Assert.Empty(Active<UIMovementItem>());
+		Assert.Equal(new[] { money }, Active<UIMovementItem>());
+		Assert.False(drops[0].overlay.enabled);
+		drops[0].StartUp(at);
+		Assert.True(drops[0].overlay.enabled);
 		Assert.Equal(7, PlayerInfo.instance.gold);
 		Assert.Equal(7, s.salvage.coinsCollected);
 		Assert.Equal(7, LeaderboardManager.instance.leaderboards.Single(l => l.id == "LB_Gold").currentAmount);
@@ -413,6 +427,12 @@ public class StageTests
 		Host.Run(0.6f);
 		Assert.Equal(55f, z.myStats.health);
 		Assert.Equal(DestructableCharacter.DeathType.verticleSlice, z.deathType);
+
+		p.weapons[0].type = Weapon.WeaponType.melee;
+		p.myTarget = z;
+		Press(KeyCode.L);
+		Assert.Equal(45f, z.myStats.health);
+		Assert.Equal(17, PlayerInfo.instance.inventory["Ammo_Pistol"]);
 		NoErrors();
 	}
 
@@ -482,6 +502,23 @@ public class StageTests
 		for (int i = 0; i < 600; i++) s.tokens.DropToken(Vector3.zero);
 		Assert.InRange(s.tokens.total, 70, 130);
 		Assert.Equal(s.tokens.total, Active<PickUpToken>().Count);
+		NoErrors();
+	}
+
+	[Fact]
+	public void Rules_Spawner_AirDrawsPastTheAirPointsSpawnNothing_NoLevelInfoWeighsKindsTheSame()
+	{
+		Stage s = Play("Level_1_Stage_3");
+		s.game.levelInfo.chances = new List<float> { 0, 0, 1 };
+		Host.Run(1.5f);
+		Assert.Equal(3, Sleepers().Count);
+		Assert.All(Sleepers(), z => Assert.Equal(6f, z.transform.position.y));
+		NoErrors();
+
+		s = Play("Level_1_Stage_2");
+		s.game.levelInfo = null;
+		Host.Run(1.5f);
+		Assert.Equal(6, Sleepers().Count);
 		NoErrors();
 	}
 
