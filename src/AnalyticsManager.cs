@@ -116,9 +116,7 @@ public class AnalyticsManager : MonoBehaviour
 
 	public void CompletedAchivement(string id)
 	{
-		// Uses the same event name as the daily activity event, told apart only by the extra
-		// achievement key.
-		toSend.Add(new AnalyticsToSend("daysPlayed",
+		toSend.Add(new AnalyticsToSend("completedAchivement",
 		                               new Dictionary<string, object>
 		                               {
 		                               	{ "playerId", GPGManager.instance.gId },

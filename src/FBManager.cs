@@ -32,6 +32,7 @@ public class FBManager : MonoBehaviour
         {
             // Already initialized, signal an app activation App Event
             FB.ActivateApp();
+            Login();
         }
     }
     void Update()

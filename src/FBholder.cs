@@ -30,6 +30,8 @@ public class FBholder : MonoBehaviour
     List<AppReq> AcceptedLifeList;
     List<AppReq> SendLifeList;
     List<string> LifeReqList;
+    // Profile requests that fail are sent again, at most this many times in all.
+    int profileRetries = 3;
 
     public Text LifeTxt;
     public GameObject requestScreen;
@@ -150,15 +152,15 @@ public class FBholder : MonoBehaviour
         }
     }
     /// <summary>
-    /// On error the same request is sent again with no limit, so a request that keeps failing loops
-    /// for as long as it keeps failing.
+    /// On error the same request is sent again while profileRetries lasts.
     /// </summary>
     void DealWithProfilePicture(IGraphResult result)
     {
         if (result.Error != null)
         {
             Debug.Log("problem with getting profile picture");
-            FB.API(Util.GetPictureURL("me", 128, 128), Facebook.Unity.HttpMethod.GET, this.DealWithProfilePicture);
+            if (profileRetries-- > 0)
+                FB.API(Util.GetPictureURL("me", 128, 128), Facebook.Unity.HttpMethod.GET, this.DealWithProfilePicture);
             return;
         }
         var profilePic = UIFBAvatar.GetComponent<Image>();
@@ -172,7 +174,8 @@ public class FBholder : MonoBehaviour
         if (result.Error != null)
         {
             Debug.Log("problem with getting profile picture");
-            FB.API("/me?fields=id,first_name", Facebook.Unity.HttpMethod.GET, this.DealWithUserName);
+            if (profileRetries-- > 0)
+                FB.API("/me?fields=id,first_name", Facebook.Unity.HttpMethod.GET, this.DealWithUserName);
             return;
         }
         // The name label expects first_name in the reply; a reply without it throws on the lookup
@@ -382,9 +385,9 @@ public class FBholder : MonoBehaviour
                 var reqDT = System.DateTime.Now;
                 for (int i = 0; i < LifeReqList.Count; i++)
                 {
-                    // Dictionary.Add throws if an id is already a key, for example when the same
-                    // selection is sent twice.
-                    PlayerInfo.instance.FbReqUsers.Add(LifeReqList[i], reqDT.ToString());
+                    // A friend asked again, for example when the same selection is sent twice,
+                    // gets the new time.
+                    PlayerInfo.instance.FbReqUsers[LifeReqList[i]] = reqDT.ToString();
                 }
                 PlayerInfo.instance.UpdateFBReqUsers();
             }
@@ -465,7 +468,8 @@ public class FBholder : MonoBehaviour
                     // request id from both lists.
                     var tmpAR = new AppReq();
                     tmpAR.reqId = entry["id"].ToString();
-                    tmpAR.reqType = entry["data"].ToString();
+                    // A plain invite has no data field.
+                    tmpAR.reqType = entry.ContainsKey("data") ? entry["data"].ToString() : "";
                     tmpAR.senderId = fromUser["id"].ToString();
                     tmpAR.receiverId = toUser["id"].ToString();
                     if (toggled)
@@ -498,8 +502,8 @@ public class FBholder : MonoBehaviour
                 Debug.Log("*************");
                 FB.API(Util.GetPictureURL(fromUser["id"].ToString(), 128, 128), Facebook.Unity.HttpMethod.GET, delegate (IGraphResult pictureResult)
                 {
-                    // Checks for an empty raw reply, not Error as the other picture callbacks do.
-                    if (string.IsNullOrEmpty(pictureResult.RawResult))
+                    // An error or an empty raw reply leaves the icon as it is.
+                    if (pictureResult.Error != null || string.IsNullOrEmpty(pictureResult.RawResult))
                     {
                         Debug.Log(pictureResult.Error);
                     }

@@ -113,7 +113,7 @@ public class MainMenuController : MonoBehaviour {
 
     public void ShowCoinWarning()
     {
-        coinWarning.SetActive(false);
+        coinWarning.SetActive(true);
     }
 
     public void OnClickShowLeaderboard()

@@ -42,14 +42,13 @@ public class UIAmmoAmount : MonoBehaviour {
 			packBuy.SetActive (false);
 			maxBuy.SetActive (false);
 			currentAmmo.text = currentAmount + "/" + maxAmount;
-		} else if (ammoAmountPerPack == maxAmount){
-			packBuy.SetActive (false);
 		} else {
 			currentAmmo.text = ""+currentAmount+"/" + maxAmount;
 			addAmount.text = "ADD (+" + ammoAmountPerPack.ToString ()+")";
 			addCost.text = ammoCost.ToString ();
-			// Hides the pack button when a full pack would not fit.
-			if (ammoAmountPerPack  > (maxAmount - currentAmount) ) {
+			// Hides the pack button when a full pack would not fit, or when a pack is the whole
+			// capacity.
+			if (ammoAmountPerPack  > (maxAmount - currentAmount) || ammoAmountPerPack == maxAmount) {
 				packBuy.SetActive (false);
 			}
 			maxAmmo.text ="MAX (+"+  (maxAmount - currentAmount ).ToString () +")";

@@ -407,7 +407,7 @@ public class UIMovement : MonoBehaviour {
 		g.transform.localScale = new Vector3( 1,1,1 );
 
 		
-		GetPosition(g.GetComponent<RectTransform>(), coinStartLocation.position);
+		GetPosition(g.GetComponent<RectTransform>(), start.position);
 		
 		//Start the tween
 		Hashtable hash = new Hashtable();

@@ -397,9 +397,9 @@ public class WeaponInfoMenu : MonoBehaviour {
 			}
 		} else {
 			int bux = PlayerPrefs.GetInt ("Coins", 0);
-			if (bux >= currentSelectedWeapon.ammoCount) {
+			if (bux >= currentSelectedWeapon.ammoCost) {
 				Debug.Log ("bought ammo");
-				bux -= currentSelectedWeapon.ammoCount ;
+				bux -= currentSelectedWeapon.ammoCost ;
 				PlayerPrefs.SetInt ("Coins", bux);
 				MenuSoundManager.instance.PlaySound ("ui_store");
 				// Adds ammoCount rounds to the saved "Ammo_" key for this ammoID.

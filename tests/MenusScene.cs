@@ -153,6 +153,7 @@ public class MenusScene
 			w.myStats.cost = cost * (i + 1);
 			w.myStats.ammoID = "Ammo_Gun";
 			w.myStats.ammoCount = 30;
+			w.myStats.ammoCost = 40;
 			w.myStats.iconPower = i + 1;
 			list.Add(w.gameObject);
 		}

@@ -40,6 +40,8 @@ public class MenusTests
 		s.main.OnClickPlay();
 		Assert.True(s.main.livesWarning.activeSelf);
 		Assert.False(s.ready.menu.activeSelf);
+		s.main.ShowCoinWarning();
+		Assert.True(s.main.coinWarning.activeSelf);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -203,7 +205,7 @@ public class MenusTests
 		s.weapons.OnClickBuy();
 		Assert.Equal(30, PlayerPrefs.GetInt("Ammo_Ammo_Gun"));
 		Assert.Equal("Current Ammo: 30", s.weapons.ammoCount.text);
-		Assert.Equal(170, PlayerPrefs.GetInt("Coins"));
+		Assert.Equal(160, PlayerPrefs.GetInt("Coins"));
 
 		s.weapons.OnClickBackShop();
 		Assert.False(s.weapons.panel.activeSelf);
@@ -266,8 +268,14 @@ public class MenusTests
 	public void J16_AmmoMenu_PackAndMaxBoughtWithGold()
 	{
 		MenusScene s = MenusScene.Build(p => { p.gold = 100; p.inventory["Ammo_Pistol"] = 30; p.inventory["Wep_Shotgun_0"] = 1; });
+		// A shotgun pack that fills the whole capacity: no pack button, the max priced.
+		(Resources.Load("Weapons/Wep_Shotgun_0") as WeaponInfo).myStats.ammoCount = 24;
 		s.ammo.SetUP();
 		Assert.Equal(2, s.ammo.objects.Count);
+		UIAmmoAmount shotgun = s.ammo.objects[1].GetComponent<UIAmmoAmount>();
+		Assert.False(shotgun.packBuy.activeSelf);
+		Assert.Equal("10", shotgun.maxCost.text);
+		Assert.Equal("0/24", shotgun.currentAmmo.text);
 		UIAmmoAmount pistol = s.ammo.objects[0].GetComponent<UIAmmoAmount>();
 		Assert.Equal("30/60", pistol.currentAmmo.text);
 		Assert.Equal("ADD (+20)", pistol.addAmount.text);

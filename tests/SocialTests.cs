@@ -41,6 +41,16 @@ public class SocialTests
 		Assert.Equal(128, fb.UIFBAvatar.GetComponent<Image>().sprite.texture.width);
 		Assert.Contains(FacebookGraph.AppRequests, r => r.ToId == null && r.Data == "{\"askfor\":\"life\"}");
 
+		// The menu scene loaded again, the SDK already up: the buttons show the login.
+		login = LoginButtons();
+		Assert.True(login.LifeReqBtn.activeSelf);
+		Assert.False(login.FBLoginBtn.activeSelf);
+		// Profile requests that keep failing are sent again only a few times.
+		FacebookGraph.Users.Remove(Me);
+		fb.OnClickFacebook();
+		Host.Tick(20);
+		Assert.Equal(5, Host.Log.Count(l => l == "problem with getting profile picture"));
+
 		// The next start logs in with the saved token; a login dialog would be cancelled.
 		Boot(fresh: false);
 		Graph();
@@ -79,6 +89,9 @@ public class SocialTests
 		GraphAppRequest sent = FacebookGraph.AppRequests.Single(r => r.FromId == Me);
 		Assert.Equal((Ann, "FreeLifeReq", "askfor"), (sent.ToId, sent.Data, sent.ActionType));
 		Assert.Contains(Ann, PlayerInfo.instance.FbReqUsers.Keys);
+		fb.SendLifeReq();	// the same selection again
+		Host.Tick(2);
+		Assert.Equal(2, FacebookGraph.AppRequests.Count(r => r.FromId == Me));
 
 		fb.GetAppRequests();
 		Host.Tick(2);
@@ -325,9 +338,12 @@ public class SocialTests
 
 	static FBManager LoginButtons()
 	{
-		FBManager m = World.Make<FBManager>();
+		GameObject g = new GameObject("FBManager");
+		g.SetActive(false);
+		FBManager m = g.AddComponent<FBManager>();
 		m.FBLoginBtn = new GameObject("FBLogin");
 		m.LifeReqBtn = new GameObject("LifeReq");
+		g.SetActive(true);
 		return m;
 	}
 
