@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>Menus and shop: jobs J8 to J19 from their buttons, then the rules they rest on.</summary>
+/// <summary>Menus and shop: each job from its buttons, then the rules they rest on.</summary>
 public class MenusTests
 {
 	static PlayerInfo P { get { return PlayerInfo.instance; } }
@@ -18,7 +18,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J8_MainMenu_PlayOpensTheStageOrTheLivesWarning()
+	public void MainMenu_PlayOpensTheStageOrTheLivesWarning()
 	{
 		MenusScene s = MenusScene.Build(p => { p.currentLevel = 1; p.currentStage = 2; });
 		Assert.True(s.main.googlePlayOff.activeSelf);
@@ -46,7 +46,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J8_MainMenu_ReturningFromAStageReopensTheMapAtThatLevel()
+	public void MainMenu_ReturningFromAStageReopensTheMapAtThatLevel()
 	{
 		MenusScene s = MenusScene.Build(p => { p.currentLevel = 1; PlayerPrefs.SetInt("ReturnedFromStage", 1); });
 		Assert.True(s.map.mapMenu.activeSelf);
@@ -56,7 +56,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J9_Map_AreasStagesAndLevelZero()
+	public void Map_AreasStagesAndLevelZero()
 	{
 		MenusScene s = MenusScene.Build(p => { p.currentLevel = 1; p.currentStage = 3; });
 		s.main.OnClickMap();
@@ -83,7 +83,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J10_LevelReady_ResupplyBoughtAndStageStarted()
+	public void LevelReady_ResupplyBoughtAndStageStarted()
 	{
 		MenusScene s = MenusScene.Build(p =>
 		{
@@ -114,7 +114,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J11_Lives_ComeBackAndShowInTheLifePanel()
+	public void Lives_ComeBackAndShowInTheLifePanel()
 	{
 		MenusScene s = MenusScene.Build(p => { p.lives = 1; p.lastLifeLost = DateTime.Now.AddSeconds(-1.5 * p.lifeChargetime); });
 		s.main.OnClickAddLife();
@@ -149,7 +149,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J12_Settings_SavedShownAndTestButtons()
+	public void Settings_SavedShownAndTestButtons()
 	{
 		MenusScene s = MenusScene.Build();
 		s.settings.soundFX.value = 0.25f;
@@ -185,7 +185,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J13_WeaponShop_UpgradeAndAmmoForSavedCoins()
+	public void WeaponShop_UpgradeAndAmmoForSavedCoins()
 	{
 		MenusScene s = MenusScene.Build(p => PlayerPrefs.SetInt("Coins", 500));
 		s.weapons.OpenShop();
@@ -216,7 +216,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J14_DakeShop_CoinsBoostPartsAndTooDear()
+	public void DakeShop_CoinsBoostPartsAndTooDear()
 	{
 		MenusScene s = MenusScene.Build(p => p.dake = 100);
 		s.weapons.OnClickBuyDake();
@@ -248,7 +248,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J15_InAppPurchase_RefusedUnpaidGrantedWhenPaid()
+	public void InAppPurchase_RefusedUnpaidGrantedWhenPaid()
 	{
 		MenusScene s = MenusScene.Build();
 		s.shop.OnClickSelectCatagory(1);
@@ -265,7 +265,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J16_AmmoMenu_PackAndMaxBoughtWithGold()
+	public void AmmoMenu_PackAndMaxBoughtWithGold()
 	{
 		MenusScene s = MenusScene.Build(p => { p.gold = 100; p.inventory["Ammo_Pistol"] = 30; p.inventory["Wep_Shotgun_0"] = 1; });
 		// A shotgun pack that fills the whole capacity: no pack button, the max priced.
@@ -296,7 +296,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J17_BagMenu_BuyingSwapsTheBag()
+	public void BagMenu_BuyingSwapsTheBag()
 	{
 		MenusScene s = MenusScene.Build(p => { p.level = 3; p.gold = 600; });
 		s.bag.SetUp();
@@ -315,7 +315,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J18_Grenade_BoughtUpToTheBagsCapacity()
+	public void Grenade_BoughtUpToTheBagsCapacity()
 	{
 		MenusScene s = MenusScene.Build(p => { p.gold = 250; p.grenades = 1; });
 		s.grenade.SetUp();
@@ -329,7 +329,7 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void J19_Boost_CountsDownAndDoublesXPOrbs()
+	public void Boost_CountsDownAndDoublesXPOrbs()
 	{
 		MenusScene s = MenusScene.Build(p => p.buffEnds = DateTime.Now.AddHours(2));
 		MenusScene.Wired<ObjectPool>("ObjectPool");

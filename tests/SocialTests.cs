@@ -11,11 +11,11 @@ using static SocialScene;
 using Kind = DestructableAICharacter.EnemyType;
 using Board = LeaderBoardInfo.LeaderboardType;
 
-/// <summary>Social and services: jobs J35 to J40 and J43, and the rules they rest on.</summary>
+/// <summary>Social and services: each job, and the rules they rest on.</summary>
 public class SocialTests
 {
 	[Fact]
-	public void J35_FacebookLogin_SavesTheTokenReusesItAndShowsTheProfile()
+	public void FacebookLogin_SavesTheTokenReusesItAndShowsTheProfile()
 	{
 		Boot();
 		Graph();
@@ -64,7 +64,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void J36_FacebookLives_AsksFriendsNotYetAskedAndAcceptsRequests()
+	public void FacebookLives_AsksFriendsNotYetAskedAndAcceptsRequests()
 	{
 		Boot();
 		PlayerPrefs.SetString("FBREQUSERS", "{\"" + Cy + "\": \"" + DateTime.Now.AddHours(-2) + "\"}");
@@ -111,7 +111,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void J37_FacebookScores_ListedOnStageButtonsPostedThenInviteAndLogout()
+	public void FacebookScores_ListedOnStageButtonsPostedThenInviteAndLogout()
 	{
 		Boot();
 		Graph();
@@ -152,7 +152,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void J38_GooglePlay_SignsInAndOutFromTheMenuAndReports()
+	public void GooglePlay_SignsInAndOutFromTheMenuAndReports()
 	{
 		Boot("g-42");
 		PlayerPrefs.SetInt("AutoPlayLogin", 2);	// signed out last time: the start does not sign in
@@ -198,7 +198,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void J39_Achievements_CountKillsMissionsAndGoldAndGrantDake()
+	public void Achievements_CountKillsMissionsAndGoldAndGrantDake()
 	{
 		Boot();
 		Achivement common = Ach("COMMON APPRENTICE", 2, 10), hulk = Ach("HULK APPRENTICE", 5, 15);
@@ -242,7 +242,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void J40_Analytics_SendsOneEventEvery5SecondsWithIdAndDays()
+	public void Analytics_SendsOneEventEvery5SecondsWithIdAndDays()
 	{
 		Boot();
 		Started();	// the first start, signed out; then signed in from the menu
@@ -263,7 +263,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void J43_CrashReporting_StartsWithTheApp()
+	public void CrashReporting_StartsWithTheApp()
 	{
 		World.Fresh();
 		CrashReporting.Initialized = false;

@@ -8,7 +8,7 @@ using Xunit;
 using static StageScene;
 using Object = UnityEngine.Object;
 
-/// <summary>Playing a stage, its second half: J28-J34 and the rules of lives and stage ends.</summary>
+/// <summary>Playing a stage, its second half: checkpoints to stage ends, and the rules of lives and stage ends.</summary>
 public class StageEndTests
 {
 	/// <summary>Level 1 stage 2 being played as the furthest stage, started.</summary>
@@ -40,7 +40,7 @@ public class StageEndTests
 	}
 
 	[Fact]
-	public void J28_CheckpointSavesAndRReloads_DamageLowersHudAndProfile_HealthPackRefills()
+	public void CheckpointSavesAndRReloads_DamageLowersHudAndProfile_HealthPackRefills()
 	{
 		var e = Play();
 		var pc = e.s.player;
@@ -76,7 +76,7 @@ public class StageEndTests
 	}
 
 	[Fact]
-	public void J29_SpawnTriggerAndTutorialBoards()
+	public void SpawnTriggerAndTutorialBoards()
 	{
 		var e = Play();
 		var pc = e.s.player;
@@ -128,7 +128,7 @@ public class StageEndTests
 	}
 
 	[Fact]
-	public void J29_ShotgunTutorialThenWeaponSwitchTutorialOnce()
+	public void ShotgunTutorialThenWeaponSwitchTutorialOnce()
 	{
 		var e = Play();
 		PlayerPrefs.SetInt("Tutorial_Shotgun", 1);
@@ -165,7 +165,7 @@ public class StageEndTests
 	}
 
 	[Fact]
-	public void J30_PauseStopsAndResumesEverything_LeavingWarnsAndCostsALifeAfterDamage()
+	public void PauseStopsAndResumesEverything_LeavingWarnsAndCostsALifeAfterDamage()
 	{
 		var e = Play();
 		var z = Spawn("Zombie_Common", new Vector3(60, 0.5f, 0));
@@ -210,7 +210,7 @@ public class StageEndTests
 	}
 
 	[Fact]
-	public void J31_ExitEndsStage_CountsMission_AdvancesProgress_SalvageScreen_NextToMap()
+	public void ExitEndsStage_CountsMission_AdvancesProgress_SalvageScreen_NextToMap()
 	{
 		var e = Play();
 		PlayerInfo.instance.AddXP(150);
@@ -252,7 +252,7 @@ public class StageEndTests
 	}
 
 	[Fact]
-	public void J32_LastLifeOffersAnAd_WatchingRestoresTheLives()
+	public void LastLifeOffersAnAd_WatchingRestoresTheLives()
 	{
 		var e = Play(p => p.lives = 1);
 		e.Shoot(1000);
@@ -269,7 +269,7 @@ public class StageEndTests
 	}
 
 	[Fact]
-	public void J32_DeathMenu_ThenRespawnReplaysTheStage()
+	public void DeathMenu_ThenRespawnReplaysTheStage()
 	{
 		var e = Play(p => p.lives = 3);
 		e.Shoot(1000);
@@ -287,7 +287,7 @@ public class StageEndTests
 	}
 
 	[Fact]
-	public void J33_TransmissionIcon_WatchingDropsTheRewardsNearThePlayerInAnAdCrate()
+	public void TransmissionIcon_WatchingDropsTheRewardsNearThePlayerInAnAdCrate()
 	{
 		var e = Play();
 		Assert.True(Host.RunUntil(() => e.ads.adRequestIcon.activeSelf, 100));
@@ -317,7 +317,7 @@ public class StageEndTests
 	}
 
 	[Fact]
-	public void J34_UnitSoundsByChanceAndChannel_MenuSoundsById_MusicFollowsTheSceneAndFades()
+	public void UnitSoundsByChanceAndChannel_MenuSoundsById_MusicFollowsTheSceneAndFades()
 	{
 		var e = Play();
 		var sm = e.s.player.soundManager;

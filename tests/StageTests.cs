@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Playing a stage, J20-J27: each job started from what starts it in a stage, and the rules they rest on.</summary>
+/// <summary>Playing a stage: each job started from what starts it in a stage, and the rules they rest on.</summary>
 public class StageTests
 {
 	static Stage Play(string scene = "Level_1_Stage_1", Action<PlayerInfo> profile = null)
@@ -47,7 +47,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void J20_StageLoad_ReadsLevelAndPlacesEnemiesCratesAndAmbushes()
+	public void StageLoad_ReadsLevelAndPlacesEnemiesCratesAndAmbushes()
 	{
 		Stage s = Play("Level_1_Stage_3");
 		Assert.Equal("Level_1_Stage_3", s.game.levelInfo.id);
@@ -83,7 +83,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void J21_Moving_KeysAndButtonsMoveAndJumpAndTheCameraFollows()
+	public void Moving_KeysAndButtonsMoveAndJumpAndTheCameraFollows()
 	{
 		Stage s = Play("Level_0_Stage_1");
 		DestructablePlayerCharacter p = s.player;
@@ -128,7 +128,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void J22_Shooting_BurstSpreadAmmoSwitchAndKnifeFallback()
+	public void Shooting_BurstSpreadAmmoSwitchAndKnifeFallback()
 	{
 		Stage s = Play(profile: pi =>
 		{
@@ -176,7 +176,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void J23_KnifeAndGrenades_HitTheFacingSideAndTheOtherTeamInRange()
+	public void KnifeAndGrenades_HitTheFacingSideAndTheOtherTeamInRange()
 	{
 		Stage s = Play(profile: pi => pi.grenades = 2);
 		DestructablePlayerCharacter p = s.player;
@@ -218,7 +218,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void J24_Enemies_SleepWakePursueAttackAndDropOnDeath()
+	public void Enemies_SleepWakePursueAttackAndDropOnDeath()
 	{
 		Stage s = Play(profile: pi => pi.inventory["Ammo_Pistol"] = 20);
 		DestructablePlayerCharacter p = s.player;
@@ -275,7 +275,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void J24_Bird_PatrolsAndBombsFromAbove()
+	public void Bird_PatrolsAndBombsFromAbove()
 	{
 		Stage s = Play("Level_1_Stage_3");
 		var bird = (DestructableAICharacterBird)StageScene.Spawn("Zombie_Condor", new Vector3(0.3f, 6, 0));
@@ -292,7 +292,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void J25_Crates_WeaponCrateDropsMissingAmmoFromTheBudgetAdCrateItsRewards()
+	public void Crates_WeaponCrateDropsMissingAmmoFromTheBudgetAdCrateItsRewards()
 	{
 		Stage s = Play("Level_0_Stage_1", pi =>
 		{
@@ -337,7 +337,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void J26_Pickups_CollectedOnTouchAndCreditedOnArrival()
+	public void Pickups_CollectedOnTouchAndCreditedOnArrival()
 	{
 		Stage s = Play(profile: pi => pi.inventory["Wep_Pistol_2"] = 1);
 		DestructablePlayerCharacter p = s.player;
@@ -376,7 +376,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void J27_XPAndLevelUp_ThresholdRaisesLevelHealsAndShowsPanelAndIcon()
+	public void XPAndLevelUp_ThresholdRaisesLevelHealsAndShowsPanelAndIcon()
 	{
 		Stage s = Play(profile: pi => pi.xp = 90);
 		StageScene.Touch(StageScene.Drop(s, "XP", 20, s.player.transform.position), s.player.myCollider);

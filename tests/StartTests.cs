@@ -73,7 +73,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J1_FirstStart_WritesTheDefaultProfileAndLoadsBootCamp()
+	public void FirstStart_WritesTheDefaultProfileAndLoadsBootCamp()
 	{
 		World.Fresh();
 		Assert.Equal("Level_0_Stage_1", Boot());
@@ -92,7 +92,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J1_FirstStartSignedIn_AsksTheServiceThenWritesDefaults()
+	public void FirstStartSignedIn_AsksTheServiceThenWritesDefaults()
 	{
 		World.Fresh();
 		LocalWebService service = Serve("g1");
@@ -113,7 +113,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J2_ReturningStart_LoadsTheProfileAppliesThePendingDeathAndOpensTheMainMenu()
+	public void ReturningStart_LoadsTheProfileAppliesThePendingDeathAndOpensTheMainMenu()
 	{
 		World.Fresh();
 		Boot();
@@ -136,7 +136,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J3_CloudProfile_DownloadedStoredAndUploaded_AServiceErrorOrASilentOneStartsWithTheDefaults()
+	public void CloudProfile_DownloadedStoredAndUploaded_AServiceErrorOrASilentOneStartsWithTheDefaults()
 	{
 		World.Fresh();
 		LocalWebService service = Serve("g1");
@@ -197,7 +197,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J4_PauseAndQuit_SaveTheProfile_NoneWhileAResetIsPending()
+	public void PauseAndQuit_SaveTheProfile_NoneWhileAResetIsPending()
 	{
 		World.Fresh();
 		Boot();
@@ -215,7 +215,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J5_Reset_WipesThePrefs_TheNextStartRebuildsTheDefaults()
+	public void Reset_WipesThePrefs_TheNextStartRebuildsTheDefaults()
 	{
 		World.Fresh();
 		Boot();
@@ -237,7 +237,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J6_DownloadScreen_FadesTapInAndLoadsSplash()
+	public void DownloadScreen_FadesTapInAndLoadsSplash()
 	{
 		World.Fresh();
 		Host.RegisterScene("Splash", () => { });
@@ -251,7 +251,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J7_XPTable_ReadFromTheThirtyLevelAssets()
+	public void XPTable_ReadFromTheThirtyLevelAssets()
 	{
 		World.Fresh();
 		PlayerInfo player = World.Make<PlayerInfo>();
@@ -284,7 +284,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J41_RemoteStats_EachWorksheetAppliedAndTheIconShown()
+	public void RemoteStats_EachWorksheetAppliedAndTheIconShown()
 	{
 		World.Fresh();
 		LocalWebService service = Serve(null);
@@ -312,7 +312,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J41_RemoteStatsRules_WrongPasswordAndBrokenRepliesDropped_ABadCellStopsOnlyItsTable_ASilentServiceTimesOut()
+	public void RemoteStatsRules_WrongPasswordAndBrokenRepliesDropped_ABadCellStopsOnlyItsTable_ASilentServiceTimesOut()
 	{
 		World.Fresh();
 		LocalWebService service = Serve(null);
@@ -370,7 +370,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J42_DebugClearData_MarksTheRecordEmpty_AFirstStartThenWritesDefaults()
+	public void DebugClearData_MarksTheRecordEmpty_AFirstStartThenWritesDefaults()
 	{
 		World.Fresh();
 		LocalWebService service = Serve("g1");
