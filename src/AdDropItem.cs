@@ -32,7 +32,7 @@ public class AdDropItem : MonoBehaviour {
 	{
 		// The drop appears 0.25 units above the end point. Its prefab needs a
 		// DestructibleAdContainer to receive the rewards.
-		GameObject go = Instantiate (dropItem, transform.position + new Vector3 (0, 0.25f, 0), Quaternion.identity) as GameObject;
+		GameObject go = Instantiate (dropItem, transform.position + new Vector3 (0, 0.25f, 0), Quaternion.identity);
 
 		for(int i = 0; i < rewards.Count; i++)
 		{

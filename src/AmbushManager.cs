@@ -27,7 +27,7 @@ public class AmbushManager : MonoBehaviour {
 		// Only loaded assets whose type is ground are kept; an id with no matching resource is
 		// skipped.
 		foreach (string s in GameManager.instance.levelInfo.zombieIds) {
-			CharacterInfo char1 = Resources.Load<CharacterInfo>("Zombies/" + s) as CharacterInfo;
+			CharacterInfo char1 = Resources.Load<CharacterInfo>("Zombies/" + s);
 			if(char1 != null && char1.myStats.characterType == Stats.CharacterType.ground)
 				characterInfos.Add(char1);
 		}
@@ -90,7 +90,7 @@ public class AmbushManager : MonoBehaviour {
 
 			// Throws when no zombie type was loaded.
 			int ran = Random.Range (0, characterInfos.Count);
-			GameObject zombie = Instantiate (characterInfos [ran].myPrefab, pos + Vector3.up * 0.2f, Quaternion.identity) as GameObject;
+			GameObject zombie = Instantiate (characterInfos [ran].myPrefab, pos + Vector3.up * 0.2f, Quaternion.identity);
 
 			DestructableAICharacter ai = zombie.GetComponent<DestructableAICharacter> ();
 			ai.ambush = true;

@@ -66,7 +66,7 @@ public class BoxSpawner : MonoBehaviour {
             n--;
 
             int r = Random.Range(0, availablePositions.Count);
-            box = Instantiate(randomWeaponBox, spawnPoints[availablePositions[r]].position, Quaternion.identity) as GameObject;
+            box = Instantiate(randomWeaponBox, spawnPoints[availablePositions[r]].position, Quaternion.identity);
             availablePositions.RemoveAt(r);
         }
 
@@ -76,7 +76,7 @@ public class BoxSpawner : MonoBehaviour {
         {
             nT--;
             int r = Random.Range(0, availablePositions.Count);
-            GameObject tokenBox2 = Instantiate(tokenBox, spawnPoints[availablePositions[r]].position, Quaternion.identity) as GameObject;
+            GameObject tokenBox2 = Instantiate(tokenBox, spawnPoints[availablePositions[r]].position, Quaternion.identity);
             availablePositions.RemoveAt(r);
         }
 
@@ -86,7 +86,7 @@ public class BoxSpawner : MonoBehaviour {
         {
             nG--;
             int r = Random.Range(0, availablePositions.Count);
-            GameObject tokenBox3 = Instantiate(goldBox, spawnPoints[availablePositions[r]].position, Quaternion.identity) as GameObject;
+            GameObject tokenBox3 = Instantiate(goldBox, spawnPoints[availablePositions[r]].position, Quaternion.identity);
             availablePositions.RemoveAt(r);
         }
 

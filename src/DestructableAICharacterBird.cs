@@ -74,7 +74,7 @@ public class DestructableAICharacterBird : DestructableAICharacter
             
             myAnim.SetTrigger("Attack");
 
-            GameObject obje = Object.Instantiate(grenade, firepoint.position, Quaternion.identity) as GameObject;
+            GameObject obje = Object.Instantiate(grenade, firepoint.position, Quaternion.identity);
             obje.GetComponent<Grenade>().myStats.SetWeaponStats(myGrenade.myStats);
             obje.GetComponent<Grenade>().myStats.damage = myStats.damage;
         }

@@ -549,7 +549,7 @@ public class DestructableCharacter : Destructable
 
         if (!lookingLeft)
         {
-            GameObject proj = Instantiate(grenade, firepoint.position, firepoint.rotation) as GameObject;
+            GameObject proj = Instantiate(grenade, firepoint.position, firepoint.rotation);
             Vector3 rot = proj.transform.rotation.eulerAngles;
             rot.z = -rot.z;
 
@@ -560,7 +560,7 @@ public class DestructableCharacter : Destructable
         }
         else
         {
-            GameObject proj = Instantiate(grenade, firepoint.position, firepoint.rotation) as GameObject;
+            GameObject proj = Instantiate(grenade, firepoint.position, firepoint.rotation);
             proj.transform.Rotate(0, 180, 0);
             proj.GetComponent<Grenade>().myStats.SetWeaponStats(myGrenade.myStats);
             proj.GetComponent<Rigidbody2D>().AddForce(new Vector3(-myGrenade.myStats.projectileSpeed, (myGrenade.myStats.projectileSpeed * 0.5f), 0));

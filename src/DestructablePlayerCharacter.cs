@@ -72,7 +72,7 @@ public class DestructablePlayerCharacter : DestructableCharacter
 		// shared prefab, and pre-warms 25 pooled projectiles per weapon.
 		for (int i = 0; i < weapons.Count; i++)
 		{
-			GameObject myWeap = Instantiate(weapons[i].gameObject) as GameObject;
+			GameObject myWeap = Instantiate(weapons[i].gameObject);
 			weapons[i] = myWeap.GetComponent<Weapon>();
 			ObjectPool.instance.GetAnObject(weapons[i].projectile,25);
 		}
@@ -408,7 +408,7 @@ public class DestructablePlayerCharacter : DestructableCharacter
 		if(!lookingLeft)
 		{
 			//create and launch grenade
-			GameObject proj = Instantiate(grenade,firepoint.position,firepoint.rotation) as GameObject;
+			GameObject proj = Instantiate(grenade,firepoint.position,firepoint.rotation);
 			Vector3 rot = proj.transform.rotation.eulerAngles;
 		    rot.z = -rot.z;
 			proj.GetComponent<Grenade>().myStats.SetWeaponStats(myGrenade.myStats);
@@ -421,7 +421,7 @@ public class DestructablePlayerCharacter : DestructableCharacter
 		else
 		{
 			//create and launch grenade
-			GameObject proj = Instantiate(grenade,firepoint.position,firepoint.rotation) as GameObject;
+			GameObject proj = Instantiate(grenade,firepoint.position,firepoint.rotation);
 			proj.transform.Rotate(0,180,0);
 			proj.GetComponent<Grenade>().myStats.SetWeaponStats(myGrenade.myStats);
 			proj.GetComponent<Rigidbody2D>().AddForce(new Vector3(-myGrenade.myStats.projectileSpeed,myGrenade.myStats.projectileSpeed * .5f,0));

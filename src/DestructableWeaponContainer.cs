@@ -40,7 +40,7 @@ public class DestructableWeaponContainer : DestructableContainer
 			// chances holds running totals, so the first total at or above the roll is the pick.
 			if(myRoll <= chances[i])
 			{
-				GameObject myItem = Instantiate(items[i], transform.position, Quaternion.identity) as GameObject;
+				GameObject myItem = Instantiate(items[i], transform.position, Quaternion.identity);
 				myItem.GetComponent<PickUpAmmo>().amount = BoxSpawner.instance.GetAmmoAmount(amounts[i]);
 				
 				break;

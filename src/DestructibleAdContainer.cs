@@ -64,7 +64,7 @@ public class DestructibleAdContainer : DestructableContainer
 
 					for (int i = 0; i < numOfDrop; i++)
 					{
-						GameObject myObj2 = Instantiate(r.dropItem, transform.position, Quaternion.identity) as GameObject;
+						GameObject myObj2 = Instantiate(r.dropItem, transform.position, Quaternion.identity);
 						myObj2.GetComponent<PickUp>().amount = Mathf.CeilToInt((float)r.amount/(float)numOfDrop);
 						
 						myObj2.GetComponent<Rigidbody2D>().AddForce(new Vector3(Random.Range(-2,2),Random.Range(0,2),0), ForceMode2D.Impulse);
@@ -120,7 +120,7 @@ public class DestructibleAdContainer : DestructableContainer
 					// Every candidate pickup spawns, even those dealt 0.
 					for(int i = 0; i < items.Count; i++)
 					{
-						GameObject myItem = Instantiate(items[i], transform.position + new Vector3(Random.Range(-1.5f,1.5f),1.5f,0), Quaternion.identity) as GameObject;
+						GameObject myItem = Instantiate(items[i], transform.position + new Vector3(Random.Range(-1.5f,1.5f),1.5f,0), Quaternion.identity);
 						myItem.GetComponent<PickUpAmmo>().amount = amounts[i];
 					}
 					

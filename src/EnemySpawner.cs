@@ -100,7 +100,7 @@ public class EnemySpawner : MonoBehaviour {
                     if(zombies[r].myStats.characterType == Stats.CharacterType.ground)
                     {
                         int ra = Random.Range(0, availablePositions.Count);
-                        GameObject z = Instantiate(zombies[r].myPrefab, spawnPoints[availablePositions[ra]].position, Quaternion.identity) as GameObject ;
+                        GameObject z = Instantiate(zombies[r].myPrefab, spawnPoints[availablePositions[ra]].position, Quaternion.identity);
                         DestructableAICharacter dac = z.GetComponent<DestructableAICharacter>();
                         dac.myStats.SetStats(zombies[r].myStats);
                         availablePositions.RemoveAt(ra);
@@ -114,7 +114,7 @@ public class EnemySpawner : MonoBehaviour {
                         if (availableAirPostions.Count == 0)
                             break;
                         int ra = Random.Range(0, availableAirPostions.Count);
-                        GameObject z = Instantiate(zombies[r].myPrefab, airPoint[availableAirPostions[ra]].position, Quaternion.identity) as GameObject;
+                        GameObject z = Instantiate(zombies[r].myPrefab, airPoint[availableAirPostions[ra]].position, Quaternion.identity);
                         DestructableAICharacter dac = z.GetComponent<DestructableAICharacter>();
                         dac.myStats.SetStats(zombies[r].myStats);
                         availableAirPostions.RemoveAt(ra);

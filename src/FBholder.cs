@@ -245,7 +245,7 @@ public class FBholder : MonoBehaviour
             var entry = (Dictionary<string, object>)score;
             if (!PlayerInfo.instance.FbReqUsers.Keys.ToList().Contains(entry["id"].ToString()))
             {
-                GameObject appUserEntry = (GameObject)Instantiate(AppUserEntryPanel);
+                GameObject appUserEntry = Instantiate(AppUserEntryPanel);
                 appUserEntry.transform.parent = AppUserScrollList.transform;
                 var AppUserName = appUserEntry.transform.Find("AppUserName");
                 Transform AppUserSelect = appUserEntry.transform.Find("FriendSelect");
@@ -317,7 +317,7 @@ public class FBholder : MonoBehaviour
                 friends.Add(user["id"].ToString(), entry);
             }
 
-            GameObject scoreEntry = (GameObject)Instantiate(ScoreEntryPanel);
+            GameObject scoreEntry = Instantiate(ScoreEntryPanel);
             scoreEntry.transform.parent = ScoreScrollList.transform;
             Transform userNameTransform = scoreEntry.transform.Find("FriendName");
             Transform userScoreTransform = scoreEntry.transform.Find("FriendScore");
@@ -442,7 +442,7 @@ public class FBholder : MonoBehaviour
             {
                 Debug.Log("$$$$$$$$$$$$$$$");
                 Debug.Log(">>>>>>>>>>>>1");
-                GameObject appReqEntry = (GameObject)Instantiate(AppReqEntryPanel);
+                GameObject appReqEntry = Instantiate(AppReqEntryPanel);
                 Debug.Log(">>>>>>>>>>>>2");
                 appReqEntry.transform.parent = AppReqScrollList.transform;
                 Debug.Log(">>>>>>>>>>>>3");

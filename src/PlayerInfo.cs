@@ -151,12 +151,12 @@ public class PlayerInfo : MonoBehaviour
 
         foreach (var kp in FbReqUsers)
         {
-            DateTime dat = DateTime.Parse(kp.Value.ToString());
+            DateTime dat = DateTime.Parse(kp.Value);
             // Keeps only requests made less than a day ago. Rewriting the pref drops expired
             // entries from storage too.
             if (dat.AddDays(1) > DateTime.Now)
             {
-                tempDic.Add(kp.Key.ToString(), kp.Value.ToString());
+                tempDic.Add(kp.Key, kp.Value);
             }
         }
         PlayerPrefs.SetString("FBREQUSERS", MyDictionaryToJson(tempDic));

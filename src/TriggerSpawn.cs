@@ -35,7 +35,7 @@ public class TriggerSpawn : TriggerBase
 			// characterInfos.
 			for (int i = 0; i < characterInfos.Count; i++) 
 			{
-				GameObject go = Instantiate (characterInfos [i].myPrefab, spawnPoints [i].position, Quaternion.identity)as GameObject;
+				GameObject go = Instantiate (characterInfos [i].myPrefab, spawnPoints [i].position, Quaternion.identity);
 				DestructableAICharacter controller = go.GetComponent<DestructableAICharacter> ();
 				controller.myStats.SetStats (characterInfos [i].myStats);
 			}
@@ -47,7 +47,7 @@ public class TriggerSpawn : TriggerBase
 				// Picks one random zombie type per spawn point, so characterInfos needs at least
 				// one entry.
 				int t = Random.Range (0, characterInfos.Count);
-				GameObject go = Instantiate (characterInfos [t].myPrefab, spawnPoints [i].position, Quaternion.identity)as GameObject;
+				GameObject go = Instantiate (characterInfos [t].myPrefab, spawnPoints [i].position, Quaternion.identity);
 				DestructableAICharacter controller = go.GetComponent<DestructableAICharacter> ();
 				controller.myStats.SetStats (characterInfos [t].myStats);
 			}

@@ -36,7 +36,7 @@ public class UIAmmoMenu : MonoBehaviour {
 
 		foreach (string val in ammoSupply) {
 
-			GameObject ammo = Instantiate (ammoObject) as GameObject;
+			GameObject ammo = Instantiate (ammoObject);
 			ammo.transform.SetParent(holder);
 			// SetParent keeps the world transform by default, so scale is reset to 1 afterwards.
 			ammo.transform.localScale = new Vector3(1,1,1);

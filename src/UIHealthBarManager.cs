@@ -22,7 +22,7 @@ public class UIHealthBarManager : MonoBehaviour {
 	/// is returned hidden.
 	/// </summary>
 	public UIHealthBar GetHealthBar (DestructableCharacter character) {
-		GameObject g = Instantiate(healthBar) as GameObject;
+		GameObject g = Instantiate(healthBar);
 		// Parented first: SetUp reads the parent's rect.
 		g.transform.SetParent(transform);
 		g.transform.localScale = new Vector3(1, 1, 1);

@@ -63,7 +63,7 @@ public class UILevelReadyMenu : MonoBehaviour {
 		ammoItems.Clear();
 		foreach(KeyValuePair<string, int> entry in PlayerInfo.instance.inventory){
 			if(entry.Key.Contains("Wep_") && !entry.Key.Contains("Knife") && !entry.Key.Contains("Grenade")){
-				GameObject row = Instantiate(ammoItem) as GameObject;
+				GameObject row = Instantiate(ammoItem);
 				row.transform.SetParent(ammoHolder);
 				row.transform.localScale = new Vector3(1, 1, 1);
 				UIResupplyItem item = row.GetComponent<UIResupplyItem>();

@@ -191,7 +191,7 @@ public class UIMovement : MonoBehaviour {
 		Hashtable hash = new Hashtable();
 		hash.Add ("position",xpEndPoint.position);
 		// A random duration staggers several icons launched together so they do not land at once.
-		hash.Add ("time", (float)Random.Range(0.85f, 1.5f));
+		hash.Add ("time", Random.Range(0.85f, 1.5f));
 
 		// iTween calls the "oncomplete" method by name on this object with the icon as its
 		// argument; renaming XPArrived or the other handlers breaks the callback silently.
@@ -231,7 +231,7 @@ public class UIMovement : MonoBehaviour {
 		//Start the tween
 		Hashtable hash = new Hashtable();
 		hash.Add ("position",tokenEndpoint.position);
-		hash.Add ("time", (float)Random.Range(0.85f, 1.5f));
+		hash.Add ("time", Random.Range(0.85f, 1.5f));
 
 		hash.Add ("oncompletetarget", gameObject);
 		hash.Add ("oncomplete", "TokenArrived");
@@ -272,7 +272,7 @@ public class UIMovement : MonoBehaviour {
 		//Start the tween
 		Hashtable hash = new Hashtable();
 		hash.Add ("position",coinEndLocation.position);
-		hash.Add ("time", (float)Random.Range(0.5f, 0.75f));
+		hash.Add ("time", Random.Range(0.5f, 0.75f));
 
 		hash.Add ("oncompletetarget", gameObject);
 		hash.Add ("oncomplete", "CoinArrived");
@@ -309,7 +309,7 @@ public class UIMovement : MonoBehaviour {
 		//Start the tween
 		Hashtable hash = new Hashtable();
 		hash.Add ("position",ammoEndLocation.position);
-		hash.Add ("time", (float)Random.Range(0.5f, 0.75f));
+		hash.Add ("time", Random.Range(0.5f, 0.75f));
 
 		hash.Add ("oncompletetarget", gameObject);
 		hash.Add ("oncomplete", "AmmoArrived");
@@ -346,7 +346,7 @@ public class UIMovement : MonoBehaviour {
 		//Start the tween
 		Hashtable hash = new Hashtable();
 		hash.Add ("position",healthpackLocation.position);
-		hash.Add ("time", (float)Random.Range(0.5f, 0.75f));
+		hash.Add ("time", Random.Range(0.5f, 0.75f));
 
 		hash.Add ("oncompletetarget", gameObject);
 		hash.Add ("oncomplete", "HealthArrived");
@@ -384,7 +384,7 @@ public class UIMovement : MonoBehaviour {
 		//Start the tween
 		Hashtable hash = new Hashtable();
 		hash.Add ("position",grenadeEndLocation.position);
-		hash.Add ("time", (float)Random.Range(0.5f, 0.75f));
+		hash.Add ("time", Random.Range(0.5f, 0.75f));
 
 		hash.Add ("oncompletetarget", gameObject);
 		hash.Add ("oncomplete", "GrenadeArrived");
@@ -413,7 +413,7 @@ public class UIMovement : MonoBehaviour {
 		Hashtable hash = new Hashtable();
 		// Drifts the icon two world units up and to the left from where it appeared.
 		hash.Add ("position",g.transform.position +new Vector3( -2,2,0 ));
-		hash.Add ("time", (float)Random.Range(0.5f, 0.75f));
+		hash.Add ("time", Random.Range(0.5f, 0.75f));
 
 		hash.Add ("oncompletetarget", gameObject);
 		hash.Add ("oncomplete", "MoneyComplete");

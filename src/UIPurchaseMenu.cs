@@ -92,7 +92,7 @@ public class UIPurchaseMenu : MonoBehaviour {
 		currentitems.Clear();
 		for( int i = 0; i < lists[selectedItem].purchase.Count; i++)
 		{
-			GameObject g = Instantiate(listItem)as GameObject;
+			GameObject g = Instantiate(listItem);
 			g.transform.SetParent(listTransform);
 			g.transform.localScale = new Vector3(1,1,1);
 			g.GetComponent<UIPurchaseSelection>().SetUp( lists[selectedItem].purchase[i], i );

@@ -48,7 +48,7 @@ public class UIResupplyItem : MonoBehaviour {
             case SupplyType.grenade:
                 amount.text = PlayerInfo.instance.grenades.ToString() + "/" + PlayerInfo.instance.myBag.grenadeCount.ToString();
                 // Grenades cost ten each. Example: bag capacity 5 with 2 held gives 30.
-                totalCost = (int)((PlayerInfo.instance.myBag.grenadeCount - PlayerInfo.instance.grenades) *10);
+                totalCost = (PlayerInfo.instance.myBag.grenadeCount - PlayerInfo.instance.grenades) *10;
                 curItem = PlayerInfo.instance.grenades;
                 maxItem = PlayerInfo.instance.myBag.grenadeCount;
                 cost.text = totalCost.ToString();
@@ -74,7 +74,7 @@ public class UIResupplyItem : MonoBehaviour {
                 maxItem = Mathf.CeilToInt(w.myStats.maxAmmo* PlayerInfo.instance.myBag.ammoMultiplier);
                 // Cost is charged per ammo pack, rounded down. Example: max 90, held 30, packs of
                 // 20 at cost 5 gives floor(60/20*5) = 15.
-                totalCost =(int) Mathf.FloorToInt((maxItem - curItem)/(float)w.myStats.ammoCount * w.myStats.ammoCost);
+                totalCost = Mathf.FloorToInt((maxItem - curItem)/(float)w.myStats.ammoCount * w.myStats.ammoCost);
                 amount.text = curItem.ToString() + "/" + maxItem.ToString();
                 cost.text = totalCost.ToString();
                 ammoID = w.myStats.ammoID;
