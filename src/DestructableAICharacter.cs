@@ -236,9 +236,9 @@ public class DestructableAICharacter : DestructableCharacter
         StartCoroutine (AttackDelay ());
         soundManager.PlayUnitSound(UnitSoundManager.UnitSoundType.weapon);
 
-        // Weapon type 0 fires a pooled projectile; any other type hits the target directly with
-        // the character's own damage.
-        if ((int)weapons[currentWeapon].type == 0)
+        // A gun fires a pooled projectile; any other type hits the target directly with the
+        // character's own damage.
+        if (weapons[currentWeapon].type == Weapon.WeaponType.gun)
         {
             if (!lookingLeft)
             {
