@@ -95,12 +95,12 @@ public class AdRewards : MonoBehaviour
 		float totalChance = 0;
 		List<float> chance = new List<float>();
 		List<int> possible = new List<int>();
-		int deceptionIndex = 3;
+		int ammoIndex = 3;
 
 		// Builds running totals for the weighted draw, e.g. chances 2, 5, 3 give 2, 7, 10.
 		for(int i = 0; i < items.Count; i++)
 		{
-			if(items[i].chance > 0 && i != deceptionIndex)
+			if(items[i].chance > 0 && i != ammoIndex)
 			{
 				totalChance += items[i].chance;
 				chance.Add(totalChance);

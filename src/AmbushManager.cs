@@ -27,9 +27,9 @@ public class AmbushManager : MonoBehaviour {
 		// Only loaded assets whose type is ground are kept; an id with no matching resource is
 		// skipped.
 		foreach (string s in GameManager.instance.levelInfo.zombieIds) {
-			CharacterInfo char1 = Resources.Load<CharacterInfo>("Zombies/" + s);
-			if(char1 != null && char1.myStats.characterType == Stats.CharacterType.ground)
-				characterInfos.Add(char1);
+			CharacterInfo characterInfo = Resources.Load<CharacterInfo>("Zombies/" + s);
+			if(characterInfo != null && characterInfo.myStats.characterType == Stats.CharacterType.ground)
+				characterInfos.Add(characterInfo);
 		}
 
 		zMin = GameManager.instance.levelInfo.ambushZMin;
@@ -45,10 +45,10 @@ public class AmbushManager : MonoBehaviour {
 		float cameraE = GameManager.instance.levelInfo.cameraEndPoint - 25f;
 
 		for (int i = 0; i < ambushCount; i++) {
-			AmbushInfo ambush1 = new AmbushInfo ();
-			ambush1.ambushStartPoint = Random.Range (10f, cameraE);
-			ambush1.numberOfZombies = Random.Range (zMin, zMax + 1);
-			ambushInfos.Add (ambush1);
+			AmbushInfo ambush = new AmbushInfo ();
+			ambush.ambushStartPoint = Random.Range (10f, cameraE);
+			ambush.numberOfZombies = Random.Range (zMin, zMax + 1);
+			ambushInfos.Add (ambush);
 		}
 	}
 

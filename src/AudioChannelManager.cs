@@ -37,7 +37,7 @@ public class AudioChannelManager : MonoBehaviour
 	/// </summary>
 	public bool CanPlay(string clipName, int limit, AudioSource source, bool timeDelayed)
 	{
-		bool yes = false;
+		bool allowed = false;
 
 		if(timeDelayed)
 		{
@@ -47,22 +47,22 @@ public class AudioChannelManager : MonoBehaviour
 				// 11.0 s.
 				if(Time.time - audioTime[clipName] > timeDelay)
 				{	
-					yes = true;
+					allowed = true;
 				}
 			}
 			else
 			{
-				yes = true;
+				allowed = true;
 			}
 		}
 		else
 		{
-			yes = true;
+			allowed = true;
 		}
 
 
 
-		if(yes)
+		if(allowed)
 		{
 			if(audioChannels.ContainsKey(clipName))
 			{
@@ -70,20 +70,20 @@ public class AudioChannelManager : MonoBehaviour
 				// but allows its very first play.
 				if(audioChannels[clipName].Count >= limit)
 				{
-					yes = false;
+					allowed = false;
 				}
 				else
 				{
-					yes = true;
+					allowed = true;
 				}
 			}
 			else
 			{
-				yes = true;
+				allowed = true;
 			}
 		}
 
-		if(yes)
+		if(allowed)
 		{
 			AudioChannelItem item = new AudioChannelItem(clipName, source);
 			if(audioChannels.ContainsKey(clipName))
@@ -109,7 +109,7 @@ public class AudioChannelManager : MonoBehaviour
 			StartCoroutine(WatchSource(item));
 		}
 
-		return yes;
+		return allowed;
 	}
 
 	/// <summary>

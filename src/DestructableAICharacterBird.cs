@@ -74,9 +74,9 @@ public class DestructableAICharacterBird : DestructableAICharacter
             
             myAnim.SetTrigger("Attack");
 
-            GameObject obje = Object.Instantiate(grenade, firepoint.position, Quaternion.identity);
-            obje.GetComponent<Grenade>().myStats.SetWeaponStats(myGrenade.myStats);
-            obje.GetComponent<Grenade>().myStats.damage = myStats.damage;
+            GameObject proj = Object.Instantiate(grenade, firepoint.position, Quaternion.identity);
+            proj.GetComponent<Grenade>().myStats.SetWeaponStats(myGrenade.myStats);
+            proj.GetComponent<Grenade>().myStats.damage = myStats.damage;
         }
 
     }

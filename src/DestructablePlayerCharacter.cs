@@ -656,18 +656,18 @@ public class DestructablePlayerCharacter : DestructableCharacter
 					
 					// Stats are written onto the prefab's component, which Start later
 					// instantiates.
-					Weapon wI2 = w.myPrefab.GetComponent<Weapon>();
-					wI2.myStats.SetWeaponStats(w.myStats);
+					Weapon prefabWeapon = w.myPrefab.GetComponent<Weapon>();
+					prefabWeapon.myStats.SetWeaponStats(w.myStats);
 					
-					meleeWeapon = wI2;
+					meleeWeapon = prefabWeapon;
 					
-					if(PlayerInfo.instance.inventory.ContainsKey(wI2.myStats.ammoID))
+					if(PlayerInfo.instance.inventory.ContainsKey(prefabWeapon.myStats.ammoID))
 					{	
-						wI2.currentAmmoCount = PlayerInfo.instance.inventory[wI2.myStats.ammoID];
+						prefabWeapon.currentAmmoCount = PlayerInfo.instance.inventory[prefabWeapon.myStats.ammoID];
 					}
 					else
 					{
-						wI2.currentAmmoCount = 0;
+						prefabWeapon.currentAmmoCount = 0;
 					}
 				}
 				else
@@ -679,18 +679,18 @@ public class DestructablePlayerCharacter : DestructableCharacter
 				{
 					WeaponInfo w = Resources.Load("Weapons/" + equip.Key) as WeaponInfo;
 					
-					Weapon wI2 = w.myPrefab.GetComponent<Weapon>();
-					wI2.myStats.SetWeaponStats(w.myStats);
+					Weapon prefabWeapon = w.myPrefab.GetComponent<Weapon>();
+					prefabWeapon.myStats.SetWeaponStats(w.myStats);
 				
-					weapons.Add(wI2);
+					weapons.Add(prefabWeapon);
 					
-					if(PlayerInfo.instance.inventory.ContainsKey(wI2.myStats.ammoID))
+					if(PlayerInfo.instance.inventory.ContainsKey(prefabWeapon.myStats.ammoID))
 					{	
-						wI2.currentAmmoCount = PlayerInfo.instance.inventory[wI2.myStats.ammoID];
+						prefabWeapon.currentAmmoCount = PlayerInfo.instance.inventory[prefabWeapon.myStats.ammoID];
 					}
 					else
 					{
-						wI2.currentAmmoCount = 0;
+						prefabWeapon.currentAmmoCount = 0;
 					}
 				}
 			}

@@ -64,10 +64,10 @@ public class DestructibleAdContainer : DestructableContainer
 
 					for (int i = 0; i < numOfDrop; i++)
 					{
-						GameObject myObj2 = Instantiate(r.dropItem, transform.position, Quaternion.identity);
-						myObj2.GetComponent<PickUp>().amount = Mathf.CeilToInt((float)r.amount/(float)numOfDrop);
+						GameObject myObj = Instantiate(r.dropItem, transform.position, Quaternion.identity);
+						myObj.GetComponent<PickUp>().amount = Mathf.CeilToInt((float)r.amount/(float)numOfDrop);
 						
-						myObj2.GetComponent<Rigidbody2D>().AddForce(new Vector3(Random.Range(-2,2),Random.Range(0,2),0), ForceMode2D.Impulse);
+						myObj.GetComponent<Rigidbody2D>().AddForce(new Vector3(Random.Range(-2,2),Random.Range(0,2),0), ForceMode2D.Impulse);
 					}
 					break;
 					

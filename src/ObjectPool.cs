@@ -47,9 +47,9 @@ public class ObjectPool : MonoBehaviour
 		if ((theObject) )
 		{
 			CheckOnPool (theObject,numberToCreate);
-			var foo = pools [theObject.name].GetAnObject ();
-			if (foo != null) {
-				return foo;
+			var pooled = pools [theObject.name].GetAnObject ();
+			if (pooled != null) {
+				return pooled;
 			} 
 			// Pool.GetAnObject keeps creating objects until one is found, so this only runs when
 			// the prefab itself is gone.
@@ -71,10 +71,10 @@ public class ObjectPool : MonoBehaviour
 		if ((theObject) )
 		{
 			CheckOnPool (theObject,numberToCreate);
-			var foo = pools [theObject.name].GetAnObject ();
-			if (foo != null) {
-				foo.transform.position = position;
-				return foo;
+			var pooled = pools [theObject.name].GetAnObject ();
+			if (pooled != null) {
+				pooled.transform.position = position;
+				return pooled;
 			} 
 			Debug.LogError ("FUCK ME " + theObject.name + " is NULL");
 			return null;
@@ -92,11 +92,11 @@ public class ObjectPool : MonoBehaviour
 		if ((theObject) )
 		{
 			CheckOnPool (theObject,numberToCreate);
-			var foo = pools [theObject.name].GetAnObject ();
-			if (foo != null) {
-				foo.transform.position = position;
-				foo.transform.rotation = rotation;
-				return foo;
+			var pooled = pools [theObject.name].GetAnObject ();
+			if (pooled != null) {
+				pooled.transform.position = position;
+				pooled.transform.rotation = rotation;
+				return pooled;
 			} 
 			Debug.LogError ("FUCK ME " + theObject.name + " is NULL");
 			return null;
@@ -117,15 +117,15 @@ public class ObjectPool : MonoBehaviour
 		if ((theObject) )
 		{
 			CheckOnPool (theObject,numberToCreate);
-			var foo = pools [theObject.name].GetAnObject ();
-			if (foo != null) {
-				foo.SetActive (true);
+			var pooled = pools [theObject.name].GetAnObject ();
+			if (pooled != null) {
+				pooled.SetActive (true);
 				if (playOnPull) {
-					if (foo.GetComponent<ParticleSystem> ()) {
-						foo.GetComponent<ParticleSystem> ().Play ();
+					if (pooled.GetComponent<ParticleSystem> ()) {
+						pooled.GetComponent<ParticleSystem> ().Play ();
 					}
 				}
-				return foo;
+				return pooled;
 			} 
 			Debug.LogError ("FUCK ME " + theObject.name + " is NULL");
 			return null;
@@ -145,16 +145,16 @@ public class ObjectPool : MonoBehaviour
 		if ((theObject) )
 		{
 			CheckOnPool (theObject,numberToCreate);
-			var foo = pools [theObject.name].GetAnObject ();
-			if (foo != null) {
-				foo.transform.position = position;
-				foo.SetActive (true);
+			var pooled = pools [theObject.name].GetAnObject ();
+			if (pooled != null) {
+				pooled.transform.position = position;
+				pooled.SetActive (true);
 				if (playOnPull) {
-					if (foo.GetComponent<ParticleSystem> ()) {
-						foo.GetComponent<ParticleSystem> ().Play ();
+					if (pooled.GetComponent<ParticleSystem> ()) {
+						pooled.GetComponent<ParticleSystem> ().Play ();
 					}
 				}
-				return foo;
+				return pooled;
 			} 
 			return null;
 		} 
@@ -169,17 +169,17 @@ public class ObjectPool : MonoBehaviour
 		if ((theObject) )
 		{
 			CheckOnPool (theObject,numberToCreate);
-			var foo = pools [theObject.name].GetAnObject ();
-			if (foo != null) {
-				foo.transform.position = position;
-				foo.transform.rotation = rotation;
-				foo.SetActive (true);
+			var pooled = pools [theObject.name].GetAnObject ();
+			if (pooled != null) {
+				pooled.transform.position = position;
+				pooled.transform.rotation = rotation;
+				pooled.SetActive (true);
 				if (playOnPull) {
-					if (foo.GetComponent<ParticleSystem> ()) {
-						foo.GetComponent<ParticleSystem> ().Play ();
+					if (pooled.GetComponent<ParticleSystem> ()) {
+						pooled.GetComponent<ParticleSystem> ().Play ();
 					}
 				}
-				return foo;
+				return pooled;
 			} 
 			Debug.LogError ("FUCK ME " + theObject.name + " is NULL");
 			return null;

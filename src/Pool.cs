@@ -43,9 +43,9 @@ public class Pool : MonoBehaviour
 			}
 			if (objectsReady [0]) 
 			{
-				var foo = objectsReady [0];
+				var next = objectsReady [0];
 				objectsReady.RemoveAt (0);
-				return foo;
+				return next;
 			} 
 			else 
 			{
@@ -75,10 +75,10 @@ public class Pool : MonoBehaviour
 		while (amount > 0) 
 		{
 			amount--;
-			GameObject foo = Instantiate (objectToPool);
+			GameObject copy = Instantiate (objectToPool);
 			// Drops Unity's "(Clone)" suffix so name lookups in ObjectPool match.
-			foo.name = objectToPool.name;
-			ReturnAnObject (foo);
+			copy.name = objectToPool.name;
+			ReturnAnObject (copy);
 		}
 
 	}

@@ -79,7 +79,7 @@ public class TargetManager : MonoBehaviour {
 
     public Destructable GetClosestTarget(bool left)
     {
-        float num = 100;
+        float closestDist = 100;
         Destructable target = null;
         foreach (Destructable dest in targets)
         {
@@ -91,11 +91,11 @@ public class TargetManager : MonoBehaviour {
                     {
                         float dist = Vector2.Distance(transform.position, dest.transform.position);
 
-                        if (num > dist)
+                        if (closestDist > dist)
                         {
                             if (CanSee(dest.transform))
                             {
-                                num = dist;
+                                closestDist = dist;
                                 target = dest;
                             }
                         }
@@ -108,11 +108,11 @@ public class TargetManager : MonoBehaviour {
                     {
                         float dist = Vector2.Distance(transform.position, dest.transform.position);
 
-                        if (num > dist)
+                        if (closestDist > dist)
                         {
                             if (CanSee(dest.transform))
                             {
-                                num = dist;
+                                closestDist = dist;
                                 target = dest;
                             }
                         }
@@ -127,7 +127,7 @@ public class TargetManager : MonoBehaviour {
 
     public Destructable GetClosestTarget()
     {
-        float num = 100;
+        float closestDist = 100;
         Destructable target = null;
         foreach (Destructable dest in targets)
         {
@@ -135,11 +135,11 @@ public class TargetManager : MonoBehaviour {
             {
                     float dist = Vector2.Distance(transform.position, dest.transform.position);
 
-                    if (num > dist)
+                    if (closestDist > dist)
                     {
                         if (CanSee(dest.transform))
                         {
-                            num = dist;
+                            closestDist = dist;
                             target = dest;
                         }
                     }

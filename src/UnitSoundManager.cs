@@ -203,18 +203,18 @@ public class UnitSoundManager : MonoBehaviour
     /// Does nothing when the clip is null or no AudioChannelManager instance exists, so sounds fail
     /// silently before that manager loads.
     /// </summary>
-    public void PlaySound(AudioClip clip, float vol, AudioSource sorc, int limit, bool t)
+    public void PlaySound(AudioClip clip, float vol, AudioSource source, int limit, bool timeDelayed)
     {
         if (clip && AudioChannelManager.instacne)
         {
             // CanPlay is always called first, even when ignoreSoundLimit is set, so
             // AudioChannelManager still records the request.
-            if (AudioChannelManager.instacne.CanPlay(clip.name, limit, sorc, t) || ignoreSoundLimit)
+            if (AudioChannelManager.instacne.CanPlay(clip.name, limit, source, timeDelayed) || ignoreSoundLimit)
             {
                 // The SFX setting defaults to 1 when unset, so a volume of 0.5 with no saved
                 // setting plays at 0.5. The scale is this shot's own; the shared source's volume
                 // is left alone.
-                sorc.PlayOneShot(clip, vol * PlayerPrefs.GetFloat("SFX", 1));
+                source.PlayOneShot(clip, vol * PlayerPrefs.GetFloat("SFX", 1));
             }
             else
             {

@@ -25,8 +25,8 @@ public class XPManager : MonoBehaviour {
     public void AddXPItem(int amt, int difficulty, Vector3 pos)
     {
         int amtToMake = 4;
-        int dif = 0;
-        int val = 0;
+        int perItem = 0;
+        int remainder = 0;
         switch (difficulty)
         {
             case 0:
@@ -46,18 +46,18 @@ public class XPManager : MonoBehaviour {
                 break;
         }
 
-        dif = Mathf.FloorToInt((float)amt / amtToMake);
-        val = amt - (dif * amtToMake);
+        perItem = Mathf.FloorToInt((float)amt / amtToMake);
+        remainder = amt - (perItem * amtToMake);
         string s = string.Empty;
         for (int i = 0; i < amtToMake; i++)
         {
             GameObject obj = ObjectPool.instance.GetAnObject(xpItem, 10, pos, Quaternion.identity);
             obj.SetActive(true);
             obj.GetComponent<PickUp>().StartUp(pos);
-            obj.GetComponent<PickUpXP>().amount = dif;
+            obj.GetComponent<PickUpXP>().amount = perItem;
             if (i == 0)
             {
-                obj.GetComponent<PickUpXP>().amount += val;
+                obj.GetComponent<PickUpXP>().amount += remainder;
                 s = s + " " + obj.GetComponent<PickUpXP>().amount.ToString() + ", ";
 
             }
@@ -68,13 +68,13 @@ public class XPManager : MonoBehaviour {
 
             if (PlayerInfo.instance.HasBuff())
             {
-                GameObject obj2 = ObjectPool.instance.GetAnObject(xpBoosted, 10, pos, Quaternion.identity);
-                obj2.SetActive(true);
-                obj2.GetComponent<PickUp>().StartUp(pos);
-                obj2.GetComponent<PickUpXP>().amount = dif;
+                GameObject boosted = ObjectPool.instance.GetAnObject(xpBoosted, 10, pos, Quaternion.identity);
+                boosted.SetActive(true);
+                boosted.GetComponent<PickUp>().StartUp(pos);
+                boosted.GetComponent<PickUpXP>().amount = perItem;
                 if (i == 0)
                 {
-                    obj2.GetComponent<PickUpXP>().amount += val;
+                    boosted.GetComponent<PickUpXP>().amount += remainder;
                 }
             }
         }
