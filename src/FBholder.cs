@@ -251,10 +251,10 @@ public class FBholder : MonoBehaviour
                 Transform AppUserSelect = appUserEntry.transform.Find("FriendSelect");
                 var AppUserNameText = AppUserName.GetComponent<Text>();
                 AppUserNameText.text = entry["name"].ToString();
-                var AppUserSelectText = AppUserSelect.GetComponent<Toggle>();
+                var AppUserSelectToggle = AppUserSelect.GetComponent<Toggle>();
                 // The lambda captures this loop's entry, so each toggle adds or removes its own
                 // friend's id.
-                AppUserSelectText.onValueChanged.AddListener((toggled) =>
+                AppUserSelectToggle.onValueChanged.AddListener((toggled) =>
                 {
                     Debug.Log("CLICKED...");
                     if (toggled)
@@ -583,9 +583,9 @@ public class FBholder : MonoBehaviour
     }
     /// <summary>
     /// Returns before any picture callback can run, so the return value is normally empty; the
-    /// result reaches the caller through image and onj once the download finishes.
+    /// result reaches the caller through image and friendBadge once the download finishes.
     /// </summary>
-    public Sprite GetIcon(int levelNumber, Image image, GameObject onj)
+    public Sprite GetIcon(int levelNumber, Image image, GameObject friendBadge)
     {
         bool gotit = false;
         Sprite spr = empty;
@@ -607,7 +607,7 @@ public class FBholder : MonoBehaviour
                         gotit = true;
                         spr = Sprite.Create(pictureResult.Texture, new Rect(0, 0, 128, 128), new Vector2(0, 0));
                         image.sprite = spr;
-                        onj.SetActive(true);
+                        friendBadge.SetActive(true);
                     }
                 });
             }

@@ -110,11 +110,11 @@ public class LevelButton : MonoBehaviour {
 		// Needs a LevelInfo asset under Resources/Levels for this level and stage.
 		LevelInfo info = Resources.Load ("Levels/Level_" + levelNum.ToString () + "_Stage_" + stage.ToString ())as LevelInfo;
 		
-		Sprite t = FBholder.instance.GetIcon (info.levelScoreNumber,facebookImage,facebookFriend);
+		Sprite friendPicture = FBholder.instance.GetIcon (info.levelScoreNumber,facebookImage,facebookFriend);
 		// The empty sprite means there is no friend to show, so the friend badge stays hidden.
-		if (t != FBholder.instance.empty) {
+		if (friendPicture != FBholder.instance.empty) {
 		
-			facebookImage.sprite = t;	
+			facebookImage.sprite = friendPicture;	
 			facebookFriend.SetActive (true);
 		}
 	}

@@ -126,14 +126,14 @@ public class MapController : MonoBehaviour {
     IEnumerator DoLockAnimation()
     {
         animComver.SetActive(true);
-        int previousLife = PlayerPrefs.GetInt("OldStage");
+        int stage = PlayerPrefs.GetInt("OldStage");
         
         // Relocks buttons from OldStage down toward the current stage, one per second. animComver
         // stays active for the whole sequence.
-        while (previousLife > PlayerInfo.instance.currentStage)
+        while (stage > PlayerInfo.instance.currentStage)
         {
-            levelButtons[previousLife - 1].DoLockanimation();
-            previousLife--;
+            levelButtons[stage - 1].DoLockanimation();
+            stage--;
             yield return new WaitForSeconds(1);
         }
         animComver.SetActive(false);

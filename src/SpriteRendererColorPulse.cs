@@ -43,9 +43,9 @@ public class SpriteRendererColorPulse : MonoBehaviour {
 			// intervalSpeed seconds.
 			float perc = ((Mathf.Cos(curTime * intervalSpeed) + 1)*0.5f);
 			
-			Vector4 abc = Vector4.Lerp(new Vector4(baseColor.r,baseColor.g,baseColor.b,baseColor.a),new Vector4(targetColor.r,targetColor.g,targetColor.b,targetColor.a),perc);
+			Vector4 blended = Vector4.Lerp(new Vector4(baseColor.r,baseColor.g,baseColor.b,baseColor.a),new Vector4(targetColor.r,targetColor.g,targetColor.b,targetColor.a),perc);
 			
-			image.color = new Color(abc.x,abc.y,abc.z,abc.w);
+			image.color = new Color(blended.x,blended.y,blended.z,blended.w);
 		}
 	}
 }

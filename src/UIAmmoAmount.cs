@@ -60,12 +60,12 @@ public class UIAmmoAmount : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Pass doIt as false to skip rebuilding the menu after buying.
+	/// Pass refreshMenu as false to skip rebuilding the menu after buying.
 	/// </summary>
-	public void OnClickBuyMax(bool doIt = true){
+	public void OnClickBuyMax(bool refreshMenu = true){
 		if (PlayerInfo.instance.MakePurchaseGold (maxCostAmt)) {
 			PlayerInfo.instance.AddInventoryItem (ammoID, maxAmount - currentAmount,true);
-			if(doIt){
+			if(refreshMenu){
 				ammoMenu.SetUP ();
 			}
 		} else {

@@ -19,13 +19,12 @@ public class UIBoostIcon : MonoBehaviour {
 	public void FixedUpdate() {
 		if (PlayerInfo.instance.HasBuff()) {
 			// Abs guards against a negative remainder; e.g. 3725 s gives 01:02:05.
-			float h = Mathf.Abs(PlayerInfo.instance.RemainingBuff());
-			float f = Mathf.Floor(h / 3600f);
-			h -= f * 3600f;
-			float f2 = Mathf.Floor(h / 60f);
-			h -= f2 * 60f;
-			float f3 = h;
-			buffText.text = string.Format("{0:00}:{1:00}:{2:00}", Mathf.FloorToInt(f), Mathf.FloorToInt(f2), Mathf.FloorToInt(f3));
+			float seconds = Mathf.Abs(PlayerInfo.instance.RemainingBuff());
+			float hours = Mathf.Floor(seconds / 3600f);
+			seconds -= hours * 3600f;
+			float minutes = Mathf.Floor(seconds / 60f);
+			seconds -= minutes * 60f;
+			buffText.text = string.Format("{0:00}:{1:00}:{2:00}", Mathf.FloorToInt(hours), Mathf.FloorToInt(minutes), Mathf.FloorToInt(seconds));
 			icon.SetActive(true);
 		}
 		else

@@ -66,9 +66,9 @@ public class UICombatText : MonoBehaviour {
 	/// </summary>
 	public string SetNumber (float amt) {
 		string number = string.Empty;
-		float number2 = amt / 1000;
-		if (number2 > 1f) {
-			number = System.Math.Round(number2, 2).ToString() + "k";
+		float thousands = amt / 1000;
+		if (thousands > 1f) {
+			number = System.Math.Round(thousands, 2).ToString() + "k";
 		}
 		else {
 			number = Mathf.CeilToInt(amt).ToString();

@@ -89,25 +89,25 @@ public class WeaponInfoMenu : MonoBehaviour {
 	/// bag upgrade is owned.
 	/// </summary>
 	public void CheckWeapons(){
-		bool has = false;
+		bool hasUpgrade = false;
 		for (int i = 0; i < weaponButtons.Count; i++){
 			if(UIWeaponUpgrade.instance.HasUpgrade(weaponNames[i])){
 				weaponButtons[i].SetActive(true);
-				has = true;
+				hasUpgrade = true;
 			}
 			else{
 				weaponButtons[i].SetActive(false);
 			}
 		}
 		if(UIBagMenu.instance.HasUpgrade()){
-			has = true;
+			hasUpgrade = true;
 			bagIcon.SetActive(true);
 		}
 		else{
 			bagIcon.SetActive(false);
 		}
 
-		if (has) {
+		if (hasUpgrade) {
 			foreach( GameObject obj in storeIcons){
 				obj.SetActive(true);
 			}
@@ -212,20 +212,20 @@ public class WeaponInfoMenu : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// obj is the level being offered, and obj2 is the owned level whose equip sprite is shown.
-	/// When has is false, that sprite is replaced by notEquipped.
+	/// offered is the level on offer, and equipped is the owned level whose equip sprite is shown.
+	/// When owned is false, that sprite is replaced by notEquipped.
 	/// </summary>
-	void SetUpUI(GameObject obj, bool has, GameObject obj2){
-		WeaponStats weapon = obj.GetComponent<Weapon>().myStats;
+	void SetUpUI(GameObject offered, bool owned, GameObject equipped){
+		WeaponStats weapon = offered.GetComponent<Weapon>().myStats;
 		currentSelectedWeapon = weapon;
 		weaponInfo.sprite =weapon.weaponinfo;
 		weaponIcon.sprite =weapon.weaponIcon;
-		weaponEquip.sprite =obj2.GetComponent<Weapon>().myStats.weaponequipInfo;
+		weaponEquip.sprite =equipped.GetComponent<Weapon>().myStats.weaponequipInfo;
 		weaponTitle.sprite = weapon.weapontitle;
 		weaponCostTitle.sprite =weapon.weaponequipInfo;
 		alreadyUp.GetComponent<Image>().sprite =weapon.weaponAlreadyMax;
 		cost.text =weapon.cost.ToString();
-		if(!has){
+		if(!owned){
 			weaponEquip.sprite = notEquipped;
 		}
 		moneyItem.SetActive (true);
@@ -258,17 +258,17 @@ public class WeaponInfoMenu : MonoBehaviour {
 	/// Same fill as SetUpUI, but hides the buy controls and shows the max and already-upgraded
 	/// markers.
 	/// </summary>
-	void SetUpUIFull(GameObject obj, bool has, GameObject obj2){
-		WeaponStats weapon = obj.GetComponent<Weapon>().myStats;
+	void SetUpUIFull(GameObject offered, bool owned, GameObject equipped){
+		WeaponStats weapon = offered.GetComponent<Weapon>().myStats;
 		currentSelectedWeapon = weapon;
 		weaponInfo.sprite =weapon.weaponinfo;
 		weaponIcon.sprite =weapon.weaponIcon;
-		weaponEquip.sprite =obj2.GetComponent<Weapon>().myStats.weaponequipInfo;
+		weaponEquip.sprite =equipped.GetComponent<Weapon>().myStats.weaponequipInfo;
 		weaponTitle.sprite = weapon.weapontitle;
 		weaponCostTitle.sprite =weapon.weaponequipInfo;
 		alreadyUp.GetComponent<Image>().sprite =weapon.weaponAlreadyMax;
 		cost.text =weapon.cost.ToString();
-		if(!has){
+		if(!owned){
 			weaponEquip.sprite = notEquipped;
 		}
 
