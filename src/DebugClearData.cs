@@ -20,19 +20,19 @@ public class DebugClearData : MonoBehaviour {
     void SavePlayerInfo(string id, string data)
     {
         // ASCII encoding is enough here because the JSON body holds only ASCII characters.
-        byte[] dd = System.Text.Encoding.ASCII.GetBytes(data.ToCharArray());
+        byte[] body = System.Text.Encoding.ASCII.GetBytes(data.ToCharArray());
         // dbURL must end with a slash, since the id is appended directly.
         string url = dbURL + id;
-        StartCoroutine(POST(url, dd));
+        StartCoroutine(POST(url, body));
     }
 
-    IEnumerator POST(string url, byte[] dd)
+    IEnumerator POST(string url, byte[] body)
     {
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("x-api-key", apiKey);
         headers.Add("Content-Type", "application/json");
 
-        WWW www = new WWW(url, dd, headers);
+        WWW www = new WWW(url, body, headers);
         yield return www;
 
         // IS_SAVED is set to 1 only when the request had no error; any failure stores 0.

@@ -506,23 +506,23 @@ public class PlayerInfo : MonoBehaviour
         }
     }
     //stuff
-    public int GetDifficulty(int zl)
+    public int GetDifficulty(int zombieLevel)
     {
 
 
-        // Difficulty bands relative to the player level. At level 10: zone 7 or less is 0, 8-9 is
-        // 1, 10 is 2, 11-12 is 3, above 12 is 4.
-        if(zl <= level-3)
+        // Difficulty bands relative to the player level. At level 10: zombie level 7 or less is 0,
+        // 8-9 is 1, 10 is 2, 11-12 is 3, above 12 is 4.
+        if(zombieLevel <= level-3)
         {        
             return 0; 
-        }else if (zl <= level - 1)
+        }else if (zombieLevel <= level - 1)
         {           
             return 1;
-        }else if (zl <= level)
+        }else if (zombieLevel <= level)
         {
             
             return 2;
-        }else if (zl <= level + 2)
+        }else if (zombieLevel <= level + 2)
         {
             
             return 3;
@@ -793,14 +793,14 @@ public class PlayerInfo : MonoBehaviour
 	public void LoadPlayerData()
 	{
 
-		string filepath =   (Resources.Load("PlayerInfo") as TextAsset).ToString();
+		string json =   (Resources.Load("PlayerInfo") as TextAsset).ToString();
 
 
 		if(PlayerPrefs.HasKey("DATA"))
 		{
-			filepath = NotMuchHere.instance.Decrypt(PlayerPrefs.GetString("DATA"));
+			json = NotMuchHere.instance.Decrypt(PlayerPrefs.GetString("DATA"));
 		
-			JsonData parsedJson = JsonMapper.ToObject(filepath);
+			JsonData parsedJson = JsonMapper.ToObject(json);
 			LoadFromLocalString(parsedJson);
 
         }
@@ -883,14 +883,14 @@ public class PlayerInfo : MonoBehaviour
 
         inventory.Clear();
 		// Add throws on a duplicate item ID in the saved data.
-		int count = data["InventoryItems"].Count;
-		for (int i = 0; i < count; i++) {
+		int itemCount = data["InventoryItems"].Count;
+		for (int i = 0; i < itemCount; i++) {
 			inventory.Add(  (string)data["InventoryItems"][i]["ID"],(int)data["InventoryItems"][i]["Amount"]);
 		}
 
 		playerStats.Clear();
-		int count2 = data["StatItem"].Count;
-		for (int i = 0; i < count2; i++) {
+		int statCount = data["StatItem"].Count;
+		for (int i = 0; i < statCount; i++) {
 			playerStats.Add(  (string)data["StatItem"][i]["ID"],(int)data["StatItem"][i]["Amount"]);
 		}
 
@@ -949,14 +949,14 @@ public class PlayerInfo : MonoBehaviour
         }
 
         inventory.Clear();
-		int count = data["Item"]["InventoryItems"].Count;
-		for (int i = 0; i < count; i++) {
+		int itemCount = data["Item"]["InventoryItems"].Count;
+		for (int i = 0; i < itemCount; i++) {
 			inventory.Add(  (string)data["Item"]["InventoryItems"][i]["ID"],(int)data["Item"]["InventoryItems"][i]["Amount"]);
 		}
 
 		playerStats.Clear();
-		int count2 = data["Item"]["StatItem"].Count;
-		for (int i = 0; i < count2; i++) {
+		int statCount = data["Item"]["StatItem"].Count;
+		for (int i = 0; i < statCount; i++) {
 			playerStats.Add(  (string)data["Item"]["StatItem"][i]["ID"],(int)data["Item"]["StatItem"][i]["Amount"]);
 		}
 
@@ -1093,15 +1093,15 @@ public class PlayerInfo : MonoBehaviour
         data.Shotgun= PlayerPrefs.GetInt("Tutorial_Shotgun", 0);
         data.DeathMessage = PlayerPrefs.GetInt("ShownDeathFirst", 0);
         data.InventoryItems = new PlayerInventoryItemData[inventory.Count];
-		int c = 0;
+		int itemIndex = 0;
 		foreach (KeyValuePair<string, int> pair in inventory)
 		{
-			data.InventoryItems[c] = new PlayerInventoryItemData();
+			data.InventoryItems[itemIndex] = new PlayerInventoryItemData();
 			
 			
-			data.InventoryItems[c].ID = pair.Key;
-			data.InventoryItems[c].Amount = pair.Value;
-			c++;
+			data.InventoryItems[itemIndex].ID = pair.Key;
+			data.InventoryItems[itemIndex].Amount = pair.Value;
+			itemIndex++;
         }
        
         // Achievement and leaderboard state are saved on every profile save.
@@ -1109,15 +1109,15 @@ public class PlayerInfo : MonoBehaviour
 
         LeaderboardManager.instance.SaveAchivements();
     data.StatItem = new PlayerStatItemData[playerStats.Count];
-        int c2 = 0;
+        int statIndex = 0;
         foreach (KeyValuePair<string, int> pair in playerStats)
         {
-            data.StatItem[c2] = new PlayerStatItemData();
+            data.StatItem[statIndex] = new PlayerStatItemData();
 
 
-            data.StatItem[c2].ID = pair.Key;
-            data.StatItem [c2].Amount = pair.Value;
-            c2++;
+            data.StatItem[statIndex].ID = pair.Key;
+            data.StatItem [statIndex].Amount = pair.Value;
+            statIndex++;
         }
 
 
@@ -1134,7 +1134,7 @@ public class PlayerInfo : MonoBehaviour
 		PlayerPrefs.SetString("DATA", NotMuchHere.instance.Encrypt(stringBuilder.ToString()));
 		
 		
-		string encryptedString = ("{\"Item\":" +	stringBuilder.ToString()  + "}");
+		string cloudBody = ("{\"Item\":" +	stringBuilder.ToString()  + "}");
 		
 		
 		PlayerPrefs.Save();
@@ -1142,7 +1142,7 @@ public class PlayerInfo : MonoBehaviour
 		// Upload happens only for full saves while signed in.
 		if(fullSave && signedIn  )
 		{
-			SavePlayerInfo(playerId, encryptedString);
+			SavePlayerInfo(playerId, cloudBody);
 			
 
 		}	
@@ -1161,7 +1161,7 @@ public class PlayerInfo : MonoBehaviour
 		StartCoroutine (POST (newURL, formData));
 		
 	}
-	IEnumerator POST(string url, byte[] dd) {
+	IEnumerator POST(string url, byte[] body) {
 
 
         Debug.Log("Wake");
@@ -1180,7 +1180,7 @@ public class PlayerInfo : MonoBehaviour
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("x-api-key", apiKey);
         headers.Add("Content-Type", "application/json");
-        WWW www = new WWW(url, dd, headers);
+        WWW www = new WWW(url, body, headers);
         yield return www; 
         if (www.error == null) { 
 			Debug.Log ("WWW Ok!: " + www.text);

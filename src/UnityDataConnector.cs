@@ -517,21 +517,21 @@ public class UnityDataConnector : MonoBehaviour
 
 		foreach (GameObject pc in playerCharacters)
 		{
-			DestructablePlayerCharacter enem = pc.GetComponent<DestructablePlayerCharacter>();
-			if (enem)
+			DestructablePlayerCharacter player = pc.GetComponent<DestructablePlayerCharacter>();
+			if (player)
 			{
 				PlayerStruct _pc = new PlayerStruct();
 
-				if (playerStructs.ContainsKey(enem.id))
+				if (playerStructs.ContainsKey(player.id))
 				{
-					_pc = playerStructs[enem.id];
+					_pc = playerStructs[player.id];
 
-					enem.myStats.health = _pc.Health;
-					enem.myStats.maxHealth = _pc.MaxHealth;
-					enem.myStats.speed = _pc.Speed;
-					enem.myStats.jumpForce = _pc.JumpForce;
-					enem.myStats.doubleJumpForce = _pc.DoubleJumpForce;
-					enem.myStats.sightRange = _pc.SightRange;
+					player.myStats.health = _pc.Health;
+					player.myStats.maxHealth = _pc.MaxHealth;
+					player.myStats.speed = _pc.Speed;
+					player.myStats.jumpForce = _pc.JumpForce;
+					player.myStats.doubleJumpForce = _pc.DoubleJumpForce;
+					player.myStats.sightRange = _pc.SightRange;
 				}
 			}
 		}
