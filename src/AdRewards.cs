@@ -233,7 +233,6 @@ public class AdRewards : MonoBehaviour
 	/// </summary>
 	Vector3 GetDropPos()
 	{
-		Vector3 pos = Vector3.zero;
 		Vector3 posi = UIManager.instance.playerController.transform.position;
 		if(Random.Range(0, 2) == 1)
 		{

@@ -76,7 +76,7 @@ public class BoxSpawner : MonoBehaviour {
         {
             nT--;
             int r = Random.Range(0, availablePositions.Count);
-            GameObject tokenBox2 = Instantiate(tokenBox, spawnPoints[availablePositions[r]].position, Quaternion.identity);
+            Instantiate(tokenBox, spawnPoints[availablePositions[r]].position, Quaternion.identity);
             availablePositions.RemoveAt(r);
         }
 
@@ -86,7 +86,7 @@ public class BoxSpawner : MonoBehaviour {
         {
             nG--;
             int r = Random.Range(0, availablePositions.Count);
-            GameObject tokenBox3 = Instantiate(goldBox, spawnPoints[availablePositions[r]].position, Quaternion.identity);
+            Instantiate(goldBox, spawnPoints[availablePositions[r]].position, Quaternion.identity);
             availablePositions.RemoveAt(r);
         }
 

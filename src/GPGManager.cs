@@ -55,7 +55,6 @@ public class GPGManager : MonoBehaviour
 		return;
 		#endif
 		// Sign in w/ Play Games, then load saved game data.
-		string temp = string.Empty;
 		if (!Social.localUser.authenticated) 
 		{
 			mWaitingForAuth = true;

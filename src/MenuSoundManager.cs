@@ -27,7 +27,6 @@ public class MenuSoundManager : MonoBehaviour
 	{
 		if(sounds.ContainsKey(id))
 		{
-			int ov = 1;
 			// Picks a random variant and scales its volume by the saved SFX setting, default 1; an
 			// empty clip array throws here.
 			mySource.PlayOneShot(sounds[id].soundEffect[Random.Range(0, sounds[id].soundEffect.Length)], sounds[id].Volume * PlayerPrefs.GetFloat("SFX", 1));

@@ -286,8 +286,7 @@ public class ObjectPool : MonoBehaviour
 	{
 		foreach(var pool in pools)
 		{
-			var p = pool.Value;
-			p.DestroyObjectsInPool ();
+			pool.Value.DestroyObjectsInPool ();
 
 		}
 		pools.Clear();

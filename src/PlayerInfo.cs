@@ -416,8 +416,7 @@ public class PlayerInfo : MonoBehaviour
         }
         else
         {
-            float amt =(((xp - levels[level].amountNeeded) / ((float)levels[level + 1].amountNeeded - (float)levels[level].amountNeeded)));
-            return amt;
+            return (xp - levels[level].amountNeeded) / ((float)levels[level + 1].amountNeeded - (float)levels[level].amountNeeded);
 
         }
     }
@@ -649,8 +648,7 @@ public class PlayerInfo : MonoBehaviour
         else
         {
            // Seconds since the last life was lost. It is only meaningful while lives are below 3.
-           TimeSpan go = System.DateTime.Now - lastLifeLost;
-            return (float)go.TotalSeconds;
+            return (float)(System.DateTime.Now - lastLifeLost).TotalSeconds;
         }
     }
 
@@ -1048,8 +1046,6 @@ public class PlayerInfo : MonoBehaviour
 
 	public void SavePlayerData(bool fullSave = false)
 	{
-		JsonData jsonString = new JsonData();
-
 		PlayerData data = new PlayerData();
 
 		data.PlayerName = playerName;
